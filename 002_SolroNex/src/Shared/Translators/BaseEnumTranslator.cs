@@ -1,0 +1,9 @@
+namespace SolroNex.Shared.Translators
+{
+    public abstract class BaseEnumTranslator
+    {
+        protected BaseEnumTranslator()
+        {
+        }
+    }
+}
