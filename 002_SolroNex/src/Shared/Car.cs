@@ -318,7 +318,7 @@ namespace SolroNex.Shared
         {
             get
             {
-                if (fuelType == EnumFuelType.Leer)
+                if (fuelType == EnumFuelType.Any)
                 {
                     return "-";
                 }
@@ -329,7 +329,7 @@ namespace SolroNex.Shared
         {
             get
             {
-                if (transmission == EnumTransmission.Leer)
+                if (transmission == EnumTransmission.Any)
                 {
                     return "-";
                 }
@@ -340,7 +340,7 @@ namespace SolroNex.Shared
         {
             get
             {
-                if (typeOfVehicle == EnumTypeOfVehicle.Keine_Angabe)
+                if (typeOfVehicle == EnumTypeOfVehicle.Any)
                 {
                     return "-";
                 }
@@ -351,7 +351,7 @@ namespace SolroNex.Shared
         {
             get
             {
-                if (AirConditioner == EnumAirConditioner.Keine_Angabe)
+                if (AirConditioner == EnumAirConditioner.Any)
                 {
                     return "-";
                 }

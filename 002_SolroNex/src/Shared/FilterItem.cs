@@ -263,7 +263,7 @@ public class FilterItem : INotifyPropertyChanged
             var text = "";
             // The vehicle part is always present, so every later part starts with ", ". An example
             // result is "Pkw, Kategorie: Alles, Hersteller: Alle" before translation.
-            if (fahrzeug == EnumVehicleMainType.All)
+            if (fahrzeug == EnumVehicleMainType.Any)
                 text += Strings.TranslateWordFromDE(@"Fahrzeug") + ": " + Strings.TranslateWordFromDE(@"Alle");
             else
                 text += Strings.TranslateWordFromDE(Converter.FahrzeugString(fahrzeug));

@@ -11,7 +11,7 @@ namespace SolroNex.Shared.Translators
 
         public override string ToString()
         {
-            if (this.Value == EnumAirConditioner.Egal)
+            if (this.Value == EnumAirConditioner.Any)
                 return Language.Strings.StringAny;
 
             if (this.Value == EnumAirConditioner.Klimaanlage)

@@ -11,7 +11,7 @@ namespace SolroNex.Shared.Translators
 
         public override string ToString()
         {
-            if (this.Value == EnumAuswahl.egal)
+            if (this.Value == EnumAuswahl.Any)
                 return Language.Strings.StringAny;
 
             if (this.Value == EnumAuswahl.nichtAnzeigen)

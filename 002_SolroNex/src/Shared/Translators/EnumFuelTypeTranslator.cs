@@ -14,7 +14,7 @@ namespace SolroNex.Shared.Translators
             if (this.Value == EnumFuelType.Autogas)
                 return Language.Strings.StringLPG;
 
-            if (this.Value == EnumFuelType.Egal)
+            if (this.Value == EnumFuelType.Any)
                 return Language.Strings.StringAny;
 
             if (this.Value == EnumFuelType.Benzin)
