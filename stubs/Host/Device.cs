@@ -1,0 +1,134 @@
+// Stand-ins for what Android gives MAUI Essentials: preferences kept in a file in the app's data
+// folder, the file system, device and app info, and the device's browser, dialler, vibration and
+// display, which report what the app asked of them.
+using System.Globalization;
+using System.Reflection;
+using System.Text.Json;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.Communication;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Storage;
+
+namespace ElnoDor.Host;
+
+public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser, ILauncher,
+    IPhoneDialer, IVibration, IDeviceDisplay
+{
+    readonly string folder, prefsFile;
+    readonly Dictionary<string, string> prefs;
+    readonly Action<string> report;
+
+    public Device(string folder, Action<string> report)
+    {
+        this.folder = folder;
+        this.report = report;
+        Directory.CreateDirectory(Path.Combine(folder, "cache"));
+        prefsFile = Path.Combine(folder, "preferences.json");
+        prefs = File.Exists(prefsFile)
+            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefsFile))
+            : new();
+    }
+
+    /// <summary>Installs this device as the Essentials services (their setters are internal).</summary>
+    public void Install()
+    {
+        Set(typeof(Preferences), "SetDefault");
+        Set(typeof(FileSystem), "SetCurrent");
+        Set(typeof(DeviceInfo), "SetCurrent");
+        Set(typeof(AppInfo), "SetCurrent");
+        Set(typeof(Browser), "SetDefault");
+        Set(typeof(Launcher), "SetDefault");
+        Set(typeof(PhoneDialer), "SetDefault");
+        Set(typeof(Vibration), "SetDefault");
+        Set(typeof(DeviceDisplay), "SetCurrent");
+    }
+
+    void Set(Type type, string setter) =>
+        type.GetMethod(setter, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+            .Invoke(null, new object[] { this });
+
+    // Preferences
+    string Key(string key, string shared) => shared == null ? key : shared + "/" + key;
+
+    public bool ContainsKey(string key, string sharedName) { lock (prefs) return prefs.ContainsKey(Key(key, sharedName)); }
+
+    public void Remove(string key, string sharedName)
+    {
+        lock (prefs) { prefs.Remove(Key(key, sharedName)); Save(); }
+    }
+
+    public void Clear(string sharedName)
+    {
+        lock (prefs) { prefs.Clear(); Save(); }
+    }
+
+    public void Set<T>(string key, T value, string sharedName)
+    {
+        lock (prefs)
+        {
+            prefs[Key(key, sharedName)] = value is DateTime d ? d.ToBinary().ToString() : Convert.ToString(value, CultureInfo.InvariantCulture);
+            Save();
+        }
+    }
+
+    public T Get<T>(string key, T defaultValue, string sharedName)
+    {
+        lock (prefs)
+        {
+            if (!prefs.TryGetValue(Key(key, sharedName), out var text) || text == null) return defaultValue;
+            if (typeof(T) == typeof(DateTime)) return (T)(object)DateTime.FromBinary(long.Parse(text));
+            return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
+        }
+    }
+
+    void Save() => File.WriteAllText(prefsFile, JsonSerializer.Serialize(prefs));
+
+    // FileSystem
+    public string CacheDirectory => Path.Combine(folder, "cache");
+    public string AppDataDirectory => folder;
+    public Task<Stream> OpenAppPackageFileAsync(string filename) =>
+        Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
+    public Task<bool> AppPackageFileExistsAsync(string filename) =>
+        Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+
+    // DeviceInfo and AppInfo
+    public string Model => "Console";
+    public string Manufacturer => "ElnoDor.Host";
+    public string Name => "ElnoDor";
+    string IDeviceInfo.VersionString => "14";
+    Version IDeviceInfo.Version => new(14, 0);
+    public DevicePlatform Platform => DevicePlatform.Android;
+    public DeviceIdiom Idiom => DeviceIdiom.Phone;
+    public DeviceType DeviceType => DeviceType.Physical;
+    public string PackageName => "com.elnodor.app";
+    string IAppInfo.Name => "ElnoDor";
+    string IAppInfo.VersionString => "1.0";
+    Version IAppInfo.Version => new(1, 0);
+    public string BuildString => "1";
+    public void ShowSettingsUI() => report("settings");
+    public AppTheme RequestedTheme => AppTheme.Light;
+    public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
+    public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
+
+    // Browser, launcher, dialler, vibration
+    public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
+    {
+        report("browser: " + uri);
+        return Task.FromResult(true);
+    }
+
+    public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
+    public Task<bool> OpenAsync(Uri uri) { report("open: " + uri); return Task.FromResult(true); }
+    public Task<bool> OpenAsync(OpenFileRequest request) { report("open file: " + request.File?.FullPath); return Task.FromResult(true); }
+    public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
+    public bool IsSupported => true;
+    public void Open(string number) => report("dial: " + number);
+    public void Vibrate() => report("vibrate");
+    public void Vibrate(TimeSpan duration) => report("vibrate " + duration.TotalMilliseconds + " ms");
+    public void Cancel() { }
+
+    // Display: a 1080 x 2340 phone at density 2.75
+    public bool KeepScreenOn { get; set; }
+    public DisplayInfo MainDisplayInfo => new(1080, 2340, 2.75, DisplayOrientation.Portrait, DisplayRotation.Rotation0);
+    public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged { add { } remove { } }
+}

@@ -1,0 +1,277 @@
+// The console is the phone's screen and touch: Render prints the current page as text, Run does
+// one typed command on it.
+using System.Collections;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+
+namespace ElnoDor.Host;
+
+public class Screen
+{
+    readonly AppHost host;
+    readonly ConditionalWeakTable<object, Dictionary<object, Element>> rows = new();
+    public Screen(AppHost host) => this.host = host;
+
+    /// <summary>The current page as text: title, toolbar, controls (name: text), list rows, dialogs.</summary>
+    public string Render() => AppHost.Ui.Invoke(() =>
+    {
+        var page = host.CurrentPage;
+        var sb = new StringBuilder();
+        sb.AppendLine($"== {page?.Title} ({page?.GetType().Name})");
+        var tools = page?.ToolbarItems.Select(t => ToolText(t)).ToList();
+        if (tools?.Count > 0) sb.AppendLine("toolbar: " + string.Join(", ", tools));
+        if (page != null) Walk(page, sb, "");
+        lock (host.Dialogs)
+            foreach (var d in host.Dialogs) sb.AppendLine("dialog: " + d);
+        return sb.ToString();
+    });
+
+    static string ToolText(ToolbarItem t) => t.Text is { Length: > 0 } ? t.Text : (t.IconImageSource as FileImageSource)?.File;
+
+    static string Name(Element e) => string.IsNullOrEmpty(e.StyleId) ? "" : $"[{e.StyleId}] ";
+
+    static bool Tappable(Element e) => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+    void Walk(Element e, StringBuilder sb, string indent)
+    {
+        if (e is VisualElement { IsVisible: false }) return;
+        var line = Describe(e);
+        if (line != null)
+            sb.Append(indent).Append(Name(e)).Append(line).AppendLine(Tappable(e) ? " (tap)" : "");
+        else if (e is View && e.StyleId != null && Tappable(e))
+            sb.Append(indent).Append(Name(e)).AppendLine("(tap)");
+        if (e is ItemsView or ListView)
+        {
+            int i = 1;
+            foreach (var row in Rows(e))
+            {
+                var texts = new List<string>();
+                Collect(row.Value, texts);
+                sb.Append(indent).Append($"  #{i++}: ").AppendLine(string.Join(" | ", texts));
+            }
+            return;
+        }
+        foreach (var child in Children(e)) Walk(child, sb, indent);
+    }
+
+    static IEnumerable<Element> Children(Element e) => e switch
+    {
+        ViewCell c => new[] { c.View },
+        _ => ((IVisualTreeElement)e).GetVisualChildren().OfType<Element>(),
+    };
+
+    /// <summary>A row's texts and named controls on one line.</summary>
+    void Collect(Element e, List<string> texts)
+    {
+        if (e is VisualElement { IsVisible: false }) return;
+        var line = Describe(e);
+        if (e is Label or TextCell && line != null) texts.Add(line.Substring(line.IndexOf(':') + 2));
+        else if (e.StyleId != null && e is View) texts.Add($"[{e.StyleId}]");
+        else if (line != null) texts.Add(line);
+        foreach (var child in Children(e)) Collect(child, texts);
+    }
+
+    static string Describe(Element e) => e switch
+    {
+        Label l => "label: " + (l.FormattedText?.ToString() ?? l.Text),
+        Button b => "button: " + b.Text,
+        ImageButton ib => "imagebutton: " + (ib.Source as FileImageSource)?.File,
+        Entry en => $"entry: {en.Text}" + (string.IsNullOrEmpty(en.Placeholder) ? "" : $" ({en.Placeholder})"),
+        Editor ed => "editor: " + ed.Text,
+        SearchBar s => "search: " + s.Text,
+        Switch s => "switch: " + (s.IsToggled ? "on" : "off"),
+        CheckBox c => "checkbox: " + (c.IsChecked ? "[x]" : "[ ]"),
+        Picker p => $"picker: {p.SelectedItem} ({p.Title}; {p.ItemsSource?.Count ?? p.Items.Count} items)",
+        DatePicker d => "date: " + d.Date?.ToString("d"),
+        ActivityIndicator a => a.IsRunning ? "busy" : null,
+        ProgressBar p => $"progress: {p.Progress:P0}",
+        TextCell t => "text: " + t.Text + (t.Detail != null ? " | " + t.Detail : ""),
+        CarouselView or CollectionView or ListView => $"list: {Items(e).Count} rows",
+        Image i when i.StyleId != null => "image: " + (i.Source as FileImageSource)?.File,
+        _ => null,
+    };
+
+    static List<object> Items(Element list) =>
+        ((list as ItemsView)?.ItemsSource ?? (list as ListView)?.ItemsSource)?.Cast<object>().ToList() ?? new();
+
+    /// <summary>The list's rows, built from its ItemTemplate with the item as BindingContext
+    /// and kept while the item stays in the list.</summary>
+    List<KeyValuePair<object, Element>> Rows(Element list)
+    {
+        var made = rows.GetOrCreateValue(list);
+        var template = (list as ItemsView)?.ItemTemplate ?? (list as ListView)?.ItemTemplate;
+        var result = new List<KeyValuePair<object, Element>>();
+        foreach (var item in Items(list))
+        {
+            if (!made.TryGetValue(item, out var row))
+            {
+                var t = template is DataTemplateSelector sel ? sel.SelectTemplate(item, list) : template;
+                row = (Element)t?.CreateContent() ?? new Label { Text = item?.ToString() };
+                if (row is View && t == null) ((Label)row).Text = item?.ToString();
+                row.Parent = list;
+                row.BindingContext = item;
+                made[item] = row;
+            }
+            result.Add(new(item, row));
+        }
+        foreach (var gone in made.Keys.Except(result.Select(r => r.Key)).ToList()) made.Remove(gone);
+        return result;
+    }
+
+    int shown;
+
+    /// <summary>The screen and what the app asked of the device since the last call.</summary>
+    public string Show()
+    {
+        var text = Render();
+        var requests = host.Requests.ToArray();
+        foreach (var r in requests.Skip(shown)) text += "* " + r + "\n";
+        shown = requests.Length;
+        return text;
+    }
+
+    /// <summary>Waits until the screen or the device requests contain the text (at most 15 s).</summary>
+    public bool WaitFor(string text, int ms = 15000)
+    {
+        for (var until = DateTime.Now.AddMilliseconds(ms); DateTime.Now < until; Thread.Sleep(100))
+            if (Render().Contains(text) || host.Requests.Any(r => r.Contains(text))) return true;
+        return false;
+    }
+
+    // ---- touch ----
+
+    /// <summary>Runs one command; returns null when done, else what went wrong.</summary>
+    public string Run(string command)
+    {
+        var words = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return null;
+        string a1 = words.Length > 1 ? words[1] : null, rest = words.Length > 2 ? words[2] : null;
+        string a12 = words.Length > 2 ? a1 + " " + rest : a1;
+        try
+        {
+            return words[0].ToLowerInvariant() switch
+            {
+                "type" => Ui(() => Find(a1) switch
+                {
+                    InputView input => Do(() => input.Text = rest ?? ""),
+                    _ => "no entry " + a1,
+                }),
+                "tap" => Ui(() => Tap(a12)),
+                "toggle" => Ui(() => Find(a1) switch
+                {
+                    Switch s => Do(() => s.IsToggled = rest == null ? !s.IsToggled : rest == "on"),
+                    CheckBox c => Do(() => c.IsChecked = rest == null ? !c.IsChecked : rest == "on"),
+                    _ => "no switch " + a1,
+                }),
+                "pick" => Ui(() => Pick(a1, rest)),
+                "select" => Ui(() => Select(a1, rest)),
+                "answer" => host.Answer(a12) ? null : "no such dialog button: " + a12,
+                "back" => Ui(() => Do(() => ((IWindow)host.Window).BackButtonClicked())),
+                "go" => Ui(() => Do(() => Shell.Current.GoToAsync(a1.StartsWith("/") ? a1 : "//" + a1))),
+                "flyout" => Ui(() => string.Join("\n", Shell.Current.Items.Where(i => i.IsVisible && i.FlyoutItemIsVisible)
+                    .Select(i => i.Title + " -> go " + i.CurrentItem?.CurrentItem?.Route))),
+                _ => "unknown command " + words[0] + "; commands: type, tap, toggle, pick, select, answer, back, go, flyout",
+            };
+        }
+        catch (Exception ex) { return "failed: " + ex.Message; }
+    }
+
+    static string Ui(Func<string> f) => AppHost.Ui.Invoke(f);
+
+    static string Do(Action a) { a(); return null; }
+
+    /// <summary>A control of the current page by name, else by its text.</summary>
+    public Element Find(string name) => Find(host.CurrentPage, name);
+
+    Element Find(Element root, string name)
+    {
+        var all = All(root).ToList();
+        return all.FirstOrDefault(e => e.StyleId == name)
+            ?? all.FirstOrDefault(e => Text(e)?.Equals(name, StringComparison.OrdinalIgnoreCase) == true);
+    }
+
+    IEnumerable<Element> All(Element e)
+    {
+        if (e is VisualElement { IsVisible: false }) yield break;
+        yield return e;
+        foreach (var c in Children(e).SelectMany(All)) yield return c;
+    }
+
+    static string Text(Element e) => e switch
+    {
+        Label l => l.FormattedText?.ToString() ?? l.Text,
+        Button b => b.Text,
+        ImageButton ib => (ib.Source as FileImageSource)?.File,
+        _ => null,
+    };
+
+    string Tap(string what)
+    {
+        var page = host.CurrentPage;
+        var tool = page.ToolbarItems.FirstOrDefault(t => t.StyleId == what || ToolText(t) == what);
+        if (tool != null) return Do(() => ((IMenuItemController)tool).Activate());
+        // "tap <list> <row> <control>" or "tap <row> <control>" taps a control in a list row
+        var w = what.Split(' ');
+        if (w.Length >= 2 && int.TryParse(w[^2], out var n))
+        {
+            var list = w.Length == 3 ? Find(w[0]) : All(page).FirstOrDefault(e => e is ItemsView or ListView);
+            if (list == null) return "no list";
+            var r = Rows(list);
+            if (n < 1 || n > r.Count) return "no row " + n;
+            var target = Find(r[n - 1].Value, w[^1]);
+            return target == null ? "no " + w[^1] + " in row " + n : Touch(target);
+        }
+        var e = Find(what);
+        return e == null ? "nothing named " + what : Touch(e);
+    }
+
+    static readonly MethodInfo sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    static string Touch(Element e)
+    {
+        switch (e)
+        {
+            case Button b: ((IButtonController)b).SendClicked(); return null;
+            case ImageButton ib: ((IButtonController)ib).SendClicked(); return null;
+            case Switch s: s.IsToggled = !s.IsToggled; return null;
+            case CheckBox c: c.IsChecked = !c.IsChecked; return null;
+        }
+        var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+        if (tap == null) return "cannot tap " + e.GetType().Name;
+        sendTapped.Invoke(tap, new object[] { e, null });
+        return null;
+    }
+
+    string Pick(string name, string choice)
+    {
+        if (Find(name) is not Picker p) return "no picker " + name;
+        var items = p.ItemsSource?.Cast<object>().Select(i => p.ItemDisplayBinding == null ? i?.ToString() : i?.ToString()).ToList() ?? p.Items.ToList();
+        var i = items.FindIndex(s => s?.Equals(choice, StringComparison.OrdinalIgnoreCase) == true);
+        if (i < 0 && int.TryParse(choice, out var n)) i = n - 1;
+        if (i < 0 || i >= items.Count) return $"no '{choice}' in {name}: {string.Join(", ", items)}";
+        p.SelectedIndex = i;
+        return null;
+    }
+
+    string Select(string a, string b)
+    {
+        var page = host.CurrentPage;
+        var list = b == null ? All(page).FirstOrDefault(e => e is ItemsView or ListView) : Find(a);
+        var n = int.Parse(b ?? a);
+        var items = Items(list);
+        if (n < 1 || n > items.Count) return "no row " + n;
+        var item = items[n - 1];
+        switch (list)
+        {
+            case SelectableItemsView s: s.SelectedItem = item; break;
+            case ListView l:
+                l.SelectedItem = item;
+                l.NotifyRowTapped(n - 1, Rows(l)[n - 1].Value as Cell);
+                break;
+            case CarouselView c: c.CurrentItem = item; break;
+            default: return "not a list";
+        }
+        return null;
+    }
+}
