@@ -81,7 +81,8 @@ namespace SolroNex.Shared
                 myTcpClient.ReceiveTimeout = 5000; // Timeout in millisec.
                 myTcpClient.SendTimeout = 5000;
 
-                myTcpClient.Connect(usedHost, 80); // Establish connection. 
+                string[] hostPort = usedHost.Split(':');
+                myTcpClient.Connect(hostPort[0], hostPort.Length > 1 ? int.Parse(hostPort[1]) : 80); // Establish connection. 
 
 
                 if (myTcpClient.Connected)
