@@ -150,7 +150,7 @@ namespace ElnoDor.Server
             string deviceID = p.GetValueOrDefault("deviceID", "");
             if (op == "Register")
             {
-                return Register(p).ToString();
+                return ((int)Register(p)).ToString();
             }
             Account a = data.Accounts.Find(x => x.Username.Equals(p.GetValueOrDefault("username", ""), StringComparison.OrdinalIgnoreCase) && x.Password == p.GetValueOrDefault("password", ""));
             if (a == null)
