@@ -269,7 +269,7 @@ namespace ElnoDor.App.Views
                 // CommandParameter carries ErsteTelefonnummer. The button is hidden through the
                 // converter when there is none.
                 var phoneNumberToCall = ((ImageButton)sender!).CommandParameter;
-                PhoneDialer.CallPhone(phoneNumberToCall.ToString()!);
+                Services.PhoneDialer.CallPhone(phoneNumberToCall.ToString()!);
             }
             catch (Exception ex)
             {
@@ -368,11 +368,11 @@ namespace ElnoDor.App.Views
             }
             else if (actionString == Strings.TranslateWordFromDE("Kilometer aufsteigend"))
             {
-                sorted = Car.Sort(list, Car.EnumCarValue.KilometerstandAufsteigend);
+                sorted = Car.Sort(list, Car.EnumCarValue.KilometerAufsteigend);
             }
             else if (actionString == Strings.TranslateWordFromDE("Kilometer absteigend"))
             {
-                sorted = Car.Sort(list, Car.EnumCarValue.KilometerstandAbsteigend);
+                sorted = Car.Sort(list, Car.EnumCarValue.KilometerAbsteigend);
             }
             else if (actionString == Strings.TranslateWordFromDE("Ertzulassung aufsteigend"))
             {
@@ -384,11 +384,11 @@ namespace ElnoDor.App.Views
             }
             else if (actionString == Strings.TranslateWordFromDE("Älterste Inserate zuerst"))
             {
-                sorted = Car.Sort(list, Car.EnumCarValue.AeltesteZuerst);
+                sorted = Car.Sort(list, Car.EnumCarValue.AeltesteInserateZuerst);
             }
             else if (actionString == Strings.TranslateWordFromDE("Neuste Inserate zuerst"))
             {
-                sorted = Car.Sort(list, Car.EnumCarValue.NeustesZuerst);
+                sorted = Car.Sort(list, Car.EnumCarValue.NeusteInserateZuerst);
             }
             else if (actionString == Strings.TranslateWordFromDE("Postleitzahl aufsteigend"))
             {
@@ -400,7 +400,7 @@ namespace ElnoDor.App.Views
             }
             else if (actionString == Strings.TranslateWordFromDE("Farbe"))
             {
-                sorted = Car.Sort(list, Car.EnumCarValue.FarbeNameGruppiert);
+                sorted = Car.Sort(list, Car.EnumCarValue.Farbe);
             }
             else if (actionString == Strings.TranslateWordFromDE("Kraftstoff"))
             {

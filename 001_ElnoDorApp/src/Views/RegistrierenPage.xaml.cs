@@ -65,27 +65,27 @@ public partial class RegistrierenPage : ContentPage
             // The country is sent as the picker's German item text, e.g. "Österreich".
             EnumRegResult _retval = await App.client.RegisterAsync(EmailEntry.Text.Trim(), PasswordEntry.Text.Trim(), VornameEntry.Text.Trim(), NameEntry.Text.Trim(), StrasseEntry.Text.Trim(), EntryPlz.Text.Trim(), EntryOrt.Text.Trim(), PikerLand.SelectedItem.ToString(),
                 PhoneEntry.Text.Trim());
-            if (_retval == EnumRegResult.ALREADYREGISTERED)
+            if (_retval == EnumRegResult.AlreadyRegistered)
             {
                 await DisplayAlert("", Strings.TranslateWordFromDE("Sie haben sich bereits registriert!"), "OK");
                 return;
             }
-            else if (_retval == EnumRegResult.USERREJECTED)
+            else if (_retval == EnumRegResult.DeviceIDError)
             {
                 await DisplayAlert("", Strings.TranslateWordFromDE("Fehler: R1, bitte melden Sie sich beim Support!"), "OK");
                 return;
             }
-            else if (_retval == EnumRegResult.INVALIDEMAIL)
+            else if (_retval == EnumRegResult.EmailAddressError)
             {
                 await DisplayAlert("", Strings.TranslateWordFromDE("Email ist ungültig!"), "OK");
                 return;
             }
-            else if (_retval == EnumRegResult.INVALIDPASSWORD)
+            else if (_retval == EnumRegResult.PasswordError)
             {
                 await DisplayAlert("", Strings.TranslateWordFromDE("Sie haben einen ungültigen Passwort eingegeben!"), "OK");
                 return;
             }
-            else if (_retval == EnumRegResult.USEREXISTS)
+            else if (_retval == EnumRegResult.AlreadyExist)
             {
                 await DisplayAlert("", Strings.TranslateWordFromDE("Sie haben sich bereits registriert!"), "OK");
                 return;

@@ -150,7 +150,7 @@ public partial class SuchfilterPage : ContentPage
 			var filter = switch_.BindingContext as FilterItem;
 			if (filter != null)
 			{
-				var actual = filter.Status == StatusItem.Active;
+				var actual = filter.Status == StatusItem.Aktiv;
 				// Skips the write when the status already matches the switch, e.g. when the
 				// IsToggled binding sets the switch as a row is created or recycled, so only a
 				// real user change calls UpdateFilterAsync.
@@ -158,11 +158,11 @@ public partial class SuchfilterPage : ContentPage
 				{
 					if(e.Value)
 					{
-						filter.Status = StatusItem.Active;
+						filter.Status = StatusItem.Aktiv;
 					}
 					else
 					{
-						filter.Status = StatusItem.InActive;
+						filter.Status = StatusItem.Inaktiv;
 					}
 					await App.client.UpdateFilterAsync(filter);
 				}

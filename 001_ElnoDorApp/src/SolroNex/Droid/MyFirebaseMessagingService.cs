@@ -47,7 +47,7 @@ namespace SolroNex.Droid
                 var messageBody = message.GetNotification().Body;
 
                 var notificationBuilder = new NotificationCompat.Builder(this, "default") // Use NotificationCompat.Builder
-                    .SetSmallIcon(Resource.Drawable.NONotificationIcon)
+                    .SetSmallIcon(ElnoDor.App.Resource.Drawable.NONotificationIcon)
                     .SetContentTitle("FenvoNix Autosuchprogramm")
                     .SetContentText(messageBody)
                     .SetAutoCancel(true)

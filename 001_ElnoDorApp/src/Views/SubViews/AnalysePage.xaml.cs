@@ -17,7 +17,7 @@ public partial class AnalysePage : ContentPage
 
     string username = App.client.Username;
     string password = App.client.Password;
-    string serverUrl = "https://cdapi.example/FenvoNixClientService.asmx";
+    string serverUrl = Environment.GetEnvironmentVariable("ELNODOR_ANALYSE_URL") ?? "https://cdapi.example/FenvoNixClientService.asmx";
 
     Car car;
     FilterItem filterItem;
@@ -115,7 +115,7 @@ public partial class AnalysePage : ContentPage
         {
             // CommandParameter is bound to ErsteTelefonnummer. The button is only visible when the
             // converter accepts that number.
-            PhoneDialer.CallPhone(((ImageButton)sender).CommandParameter.ToString());
+            Services.PhoneDialer.CallPhone(((ImageButton)sender).CommandParameter.ToString());
         }
         catch (Exception ex)
         {
@@ -151,8 +151,8 @@ public partial class AnalysePage : ContentPage
                 "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<soap:Body>" +
                 "<CombineFilterWithCar xmlns=\"http://tempuri.org/\">" +
-                "<username>YOUR_USERNAME</username>" +
-                "<password>YOUR_PASSWORD</password>" +
+                "<username>" + System.Security.SecurityElement.Escape(username) + "</username>" +
+                "<password>" + System.Security.SecurityElement.Escape(password) + "</password>" +
                 "<FilterItemString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(filterItem.ToSaveString())) + "</FilterItemString>" +
                 "<CarString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(car.CarBufferString)) + "</CarString>" +
                 "</CombineFilterWithCar>" +
@@ -205,8 +205,8 @@ public partial class AnalysePage : ContentPage
                 "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<soap:Body>" +
                 "<GetAllCarsFromFilter xmlns=\"http://tempuri.org/\">" +
-                "<username>YOUR_USERNAME</username>" +
-                "<password>YOUR_PASSWORD</password>" +
+                "<username>" + System.Security.SecurityElement.Escape(username) + "</username>" +
+                "<password>" + System.Security.SecurityElement.Escape(password) + "</password>" +
                 "<carToCompareString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(car.CarBufferString)) + "</carToCompareString>" +
                 "<carfilter>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(f.ToSaveString())) + "</carfilter>" +
                 "</GetAllCarsFromFilter>" +

@@ -1,5 +1,6 @@
 using SolroNex.Shared;
 using SolroNex.Shared.Translators;
+using Language = SolroNex.Shared.Language;
 using System.Collections.ObjectModel;
 
 namespace ElnoDor.App.Views.SubViews;
@@ -147,7 +148,7 @@ public partial class FahrzeugPage : ContentPage
         // Only numbers of type Selected are listed; all others are left out.
         foreach (var item in car.telefon)
         {
-            if (item.typ == Telefontyp.Selected)
+            if (item.typ == Telefontyp.Telefon)
             {
                 Phones.Add(item);
             }

@@ -1,5 +1,4 @@
 using SolroNex.Shared;
-using SolroNex.Shared.AppInterfaces;
 using SolroNex.Shared.Translators;
 using System;
 using System.Runtime.CompilerServices;
@@ -254,7 +253,7 @@ namespace ElnoDor.App.Views.SubViews
         {
             // The switch only maps to aktiv or inaktiv, so any other StatusItem value the filter
             // held is overwritten on the first toggle.
-            this.filterEdit.Status = e.Value == true ? StatusItem.aktiv : StatusItem.inaktiv;
+            this.filterEdit.Status = e.Value == true ? StatusItem.Aktiv : StatusItem.Inaktiv;
         }
 
         private void CheckBoxUndBlickieren_CheckedChanged(object sender, CheckedChangedEventArgs e)

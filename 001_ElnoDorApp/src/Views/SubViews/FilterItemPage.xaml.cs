@@ -8,6 +8,18 @@ namespace ElnoDor.App.Views.SubViews;
 
 public partial class FilterItemPage : ContentPage
 {
+    // The filter given, and the working copy the controls and MultiSelectPage edit until Save.
+    FilterItem filterOriginal;
+    FilterItem filterEdit;
+
+    public FilterItemPage(FilterItem filter)
+    {
+        InitializeComponent();
+        filterOriginal = filter;
+        filterEdit = filter.Clone();
+        SetValuesToControls();
+    }
+
     /// <summary>
     /// Fills every control from filterEdit. It runs again each time a selection dialog closes, so
     /// every label is cleared before it is rebuilt and entries from a previous pass are not added
@@ -17,7 +29,7 @@ public partial class FilterItemPage : ContentPage
     {
         SwitchFilterAktiv.IsToggled = filterEdit.Status == SolroNex.Shared.StatusItem.Aktiv;
         EntryFiltername.Text = filterEdit.Name;
-        CategoryLabel.Text = filterEdit.kategorie.FromStringList_ToString().NullStringCaption();
+        CategoryLabel.Text = SolroNex.Shared.Converter.NullStringCaption(SolroNex.Shared.Converter.FromStringList_ToString(filterEdit.kategorie));
         // The maker list depends on the main vehicle type, so the source is set before
         // SelectedItem. The selection only sticks if filterEdit.hersteller is one of the returned
         // entries.
@@ -82,7 +94,7 @@ public partial class FilterItemPage : ContentPage
         PikerMwsT.ItemsSource = listVehicle;
         // nicht_ausgewählt is listed in the picker but shown as no selection. Clearing the picker
         // maps back to it in PikerMwsTSelected.
-        if (filterEdit.VAT != EnumMwst.nicht_ausgewählt)
+        if (filterEdit.VAT != EnumMwst.Any)
             PikerMwsT.SelectedItem = selectedValue;
         else
             PikerMwsT.SelectedItem = null;
@@ -325,7 +337,7 @@ public partial class FilterItemPage : ContentPage
         if (PikerFahrzeug.SelectedItem != null)
             filterEdit.fahrzeug = ((EnumVehicleMainTypeTranslator)PikerFahrzeug.SelectedItem).Value;
         else
-            filterEdit.fahrzeug = EnumVehicleMainType.none;
+            filterEdit.fahrzeug = EnumVehicleMainType.Any;
     }
 
     /// <summary>
@@ -547,7 +559,7 @@ public partial class FilterItemPage : ContentPage
         if (PikerMwsT.SelectedItem != null)
             filterEdit.VAT = ((EnumMwstTranslator)PikerMwsT.SelectedItem).Value;
         else
-            filterEdit.VAT = EnumMwst.nicht_ausgewählt;
+            filterEdit.VAT = EnumMwst.Any;
     }
 
     private void PikerGetriebeSelected(object sender, EventArgs e)

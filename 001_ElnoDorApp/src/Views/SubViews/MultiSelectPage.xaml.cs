@@ -37,13 +37,13 @@ namespace ElnoDor.App.Views.SubViews
             if (selectionFor == EnumSelectionFor.Kategorie)
             {
                 useList.AddRange(filter.kategorie);
-                VorlageList.AddRange(ResourceManager.Kategorien(Converter.FahrzeugString(filter.fahrzeug)));
+                VorlageList.AddRange(ResourceManager.Kategorien(SolroNex.Shared.Converter.FahrzeugString(filter.fahrzeug)));
             }
             else if (selectionFor == EnumSelectionFor.Modell)
             {
                 useManuell = true;
                 useList.AddRange(filter.modelle);
-                VorlageList.AddRange(ResourceManager.Modelle(Converter.FahrzeugString(filter.fahrzeug), filter.hersteller));
+                VorlageList.AddRange(ResourceManager.Modelle(SolroNex.Shared.Converter.FahrzeugString(filter.fahrzeug), filter.hersteller));
                 // If no models are known for this manufacturer, the saved models become the
                 // template so that they still appear as choices.
                 if(VorlageList.Count==0)
@@ -65,7 +65,7 @@ namespace ElnoDor.App.Views.SubViews
                 List<BaseEnumTranslator> eList = new List<BaseEnumTranslator>();
                 foreach (EnumFuelType ef in Enum.GetValues(typeof(EnumFuelType)))
                 {
-                    if (ef != EnumFuelType.Null)
+                    if (ef != EnumFuelType.Any)
                     {
                         var e = new EnumFuelTypeTranslator(ef);
                         eList.Add(e);
@@ -91,7 +91,7 @@ namespace ElnoDor.App.Views.SubViews
                 List<BaseEnumTranslator> eList = new List<BaseEnumTranslator>();
                 foreach (EnumInterior ei in Enum.GetValues(typeof(EnumInterior)))
                 {
-                    if (ei != EnumInterior.Nothing)
+                    if (ei != EnumInterior.Any)
                     {
                         var e = new EnumInteriorTranslator(ei);
                         eList.Add(e);
@@ -109,7 +109,7 @@ namespace ElnoDor.App.Views.SubViews
                 List<BaseEnumTranslator> eList = new List<BaseEnumTranslator>();
                 foreach (EnumSellerType es in Enum.GetValues(typeof(EnumSellerType)))
                 {
-                    if (es != EnumSellerType.Null)
+                    if (es != EnumSellerType.Any)
                     {
                         var e = new EnumSellerTypeTranslator(es);
                         eList.Add(e);
