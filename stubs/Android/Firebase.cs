@@ -27,7 +27,7 @@ namespace Firebase.Messaging
         public Task<object> GetToken()
         {
             Android.DeviceLog.Add("token", Token);
-            return Task.FromResult<object>(Token);
+            return Task.Run(() => (object)Token);
         }
     }
 

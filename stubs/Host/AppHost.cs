@@ -43,7 +43,6 @@ public class AppHost
         Window.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Window.Page)) Realize(); };
         Window.ModalPushed += (s, e) => Realize();
         ((IWindow)Window).Created();
-        ((IWindow)Window).Activated();
         Realize();
     });
 

@@ -12,7 +12,7 @@ using Microsoft.Maui.Storage;
 namespace ElnoDor.Host;
 
 public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser, ILauncher,
-    IPhoneDialer, IVibration, IDeviceDisplay
+    IPhoneDialer, IVibration, IDeviceDisplay, Microsoft.Maui.Controls.Internals.IFontNamedSizeService
 {
     readonly string folder, prefsFile;
     readonly Dictionary<string, string> prefs;
@@ -41,7 +41,15 @@ public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser
         Set(typeof(PhoneDialer), "SetDefault");
         Set(typeof(Vibration), "SetDefault");
         Set(typeof(DeviceDisplay), "SetCurrent");
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(this);
     }
+
+    /// <summary>Android's named font sizes (sp).</summary>
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10, NamedSize.Caption => 12, NamedSize.Medium => 17, NamedSize.Large => 22,
+        NamedSize.Title => 24, NamedSize.Header => 96, NamedSize.Body or NamedSize.Subtitle => 16, _ => 14,
+    };
 
     void Set(Type type, string setter) =>
         type.GetMethod(setter, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)

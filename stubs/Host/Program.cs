@@ -18,5 +18,16 @@ public static class Program
         }
     }
 
-    public static void Main(string[] args) { }
+    /// <summary>ElnoDor.Host &lt;server host:port&gt; &lt;app data folder&gt; [de|en]</summary>
+    public static void Main(string[] args)
+    {
+        if (args.Length < 2)
+        {
+            Console.WriteLine("Usage: ElnoDor.Host <server host:port> <app data folder> [de|en]");
+            Environment.Exit(2);
+        }
+        var phone = Phone.Start(args[0], Path.GetFullPath(args[1]), args.Length > 2 ? args[2] : "de");
+        Loop(phone.Host, phone.Screen, phone.Run);
+        phone.Quit();
+    }
 }

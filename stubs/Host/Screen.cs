@@ -170,7 +170,8 @@ public class Screen
                 "back" => Ui(() => Do(() => ((IWindow)host.Window).BackButtonClicked())),
                 "go" => Ui(() => Do(() => Shell.Current.GoToAsync(a1.StartsWith("/") ? a1 : "//" + a1))),
                 "flyout" => Ui(() => string.Join("\n", Shell.Current.Items.Where(i => i.IsVisible && i.FlyoutItemIsVisible)
-                    .Select(i => i.Title + " -> go " + i.CurrentItem?.CurrentItem?.Route))),
+                    .Select(i => i.Items.SelectMany(s => s.Items).FirstOrDefault(c => c.IsVisible))
+                    .Where(c => c != null).Select(c => c.Title + " -> go " + c.Route))),
                 _ => "unknown command " + words[0] + "; commands: type, tap, toggle, pick, select, answer, back, go, flyout",
             };
         }
@@ -191,7 +192,7 @@ public class Screen
             ?? all.FirstOrDefault(e => Text(e)?.Equals(name, StringComparison.OrdinalIgnoreCase) == true);
     }
 
-    IEnumerable<Element> All(Element e)
+    public IEnumerable<Element> All(Element e)
     {
         if (e is VisualElement { IsVisible: false }) yield break;
         yield return e;
