@@ -38,7 +38,7 @@ namespace ElnoDor.App
 
                 App.client.StartReceiveCars();
 
-                RequestPermissionsNonAsync();
+                try { RequestPermissionsNonAsync(); } catch (Exception) { }
 
                 Views.LizenzPage.StartCheckPendingPayments();
             });

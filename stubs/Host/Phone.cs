@@ -1,13 +1,14 @@
 // What Android does for ElnoDor: it creates MainApplication (whose CreateMauiApp builds the app)
 // and MainActivity, opens the window and drives their lifecycle; the camera hands the scanner
 // its text and Firebase delivers pushes.
+using System.Reflection;
 using ElnoDor.App;
 using SolroNex.Droid;
 using ZXing.Net.Maui.Controls;
 
 namespace ElnoDor.Host;
 
-public class Phone
+public class Phone : IDisposable
 {
     public AppHost Host { get; }
     public Screen Screen { get; }
@@ -26,6 +27,7 @@ public class Phone
         AppHost.Ui.Invoke(() => System.Globalization.CultureInfo.CurrentUICulture = System.Globalization.CultureInfo.CurrentCulture = culture);
         Environment.SetEnvironmentVariable("ELNODOR_SERVER", server);
         Environment.SetEnvironmentVariable("ELNODOR_ANALYSE_URL", $"http://{server}/FenvoNixClientService.asmx");
+        NewProcess();
         var phone = new Phone(new AppHost(dataFolder));
         Android.DeviceLog.Recorded += phone.Host.Report;
         phone.Host.Open(() => new MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer).PerformCreate());
@@ -37,6 +39,14 @@ public class Phone
         });
         phone.Host.Lifecycle("activated");
         return phone;
+    }
+
+    /// <summary>A new start is a new process on Android: no message subscriptions are left.</summary>
+    static void NewProcess()
+    {
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
+        var subscriptions = typeof(MessagingCenter).GetField("subscriptions", flags).GetValue(null);
+        lock (subscriptions) ((System.Collections.IList)subscriptions).Clear();
     }
 
     /// <summary>The app leaves the screen: the activity pauses and stops.</summary>
@@ -76,22 +86,24 @@ public class Phone
         else service.OnMessageReceived(new Firebase.Messaging.RemoteMessage("FenvoNix", message));
     }
 
-    /// <summary>The commands only a phone has: pause, resume, scan, push.</summary>
-    public string Run(string line)
+    /// <summary>One console command: the phone's own (pause, resume, scan, push), else the
+    /// screen's. Returns null when done, else what to print.</summary>
+    public string Command(string line)
     {
         var w = line.Trim().Split(' ', 3);
         switch (w[0])
         {
-            case "pause": Pause(); return "";
-            case "resume": Resume(); return "";
-            case "scan": return Scan(line.Trim().Substring(4).Trim()) ?? "";
-            case "push" when w.Length > 2 && w[1] == "token": Push(w[2], null); return "";
-            case "push": Push(null, line.Trim().Substring(4).Trim()); return "";
+            case "pause": Pause(); return null;
+            case "resume": Resume(); return null;
+            case "scan": return Scan(line.Trim().Substring(4).Trim());
+            case "push" when w.Length > 2 && w[1] == "token": Push(w[2], null); return null;
+            case "push": Push(null, line.Trim().Substring(4).Trim()); return null;
         }
-        return null;
+        return Screen.Run(line);
     }
 
-    /// <summary>Stops the app as Android would on quit: pause, stop, destroy, close connections.</summary>
+    public void Dispose() => Quit();
+
     public void Quit()
     {
         Pause();

@@ -3,15 +3,14 @@ namespace ElnoDor.Host;
 public static class Program
 {
     /// <summary>Reads commands from the console until "quit", printing the screen after each.</summary>
-    public static void Loop(AppHost host, Screen screen, Func<string, string> more)
+    public static void Loop(AppHost host, Screen screen, Func<string, string> command)
     {
         host.Settle();
         Console.Write(screen.Show());
         for (string line; (line = Console.ReadLine()) != null;)
         {
             if (line.Trim() == "quit") break;
-            var answer = more(line) ?? (line.Trim() == "" ? null : screen.Run(line));
-            if (answer == "") answer = null;
+            var answer = command(line);
             if (answer != null) Console.WriteLine(answer);
             host.Settle();
             Console.Write(screen.Show());
@@ -27,7 +26,7 @@ public static class Program
             Environment.Exit(2);
         }
         var phone = Phone.Start(args[0], Path.GetFullPath(args[1]), args.Length > 2 ? args[2] : "de");
-        Loop(phone.Host, phone.Screen, phone.Run);
+        Loop(phone.Host, phone.Screen, phone.Command);
         phone.Quit();
     }
 }

@@ -166,13 +166,14 @@ public class Screen
                 }),
                 "pick" => Ui(() => Pick(a1, rest)),
                 "select" => Ui(() => Select(a1, rest)),
+                "wait" => WaitFor(a12) ? null : "not seen: " + a12,
                 "answer" => host.Answer(a12) ? null : "no such dialog button: " + a12,
                 "back" => Ui(() => Do(() => ((IWindow)host.Window).BackButtonClicked())),
                 "go" => Ui(() => Do(() => Shell.Current.GoToAsync(a1.StartsWith("/") ? a1 : "//" + a1))),
                 "flyout" => Ui(() => string.Join("\n", Shell.Current.Items.Where(i => i.IsVisible && i.FlyoutItemIsVisible)
                     .Select(i => i.Items.SelectMany(s => s.Items).FirstOrDefault(c => c.IsVisible))
                     .Where(c => c != null).Select(c => c.Title + " -> go " + c.Route))),
-                _ => "unknown command " + words[0] + "; commands: type, tap, toggle, pick, select, answer, back, go, flyout",
+                _ => "unknown command " + words[0] + "; commands: type, tap, toggle, pick, select, answer, wait, back, go, flyout, scan, push, pause, resume, quit",
             };
         }
         catch (Exception ex) { return "failed: " + ex.Message; }

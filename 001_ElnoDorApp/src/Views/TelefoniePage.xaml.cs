@@ -18,7 +18,7 @@ public partial class TelefoniePage : ContentPage
         myTimer.Start();
 
         
-        Permissions.RequestAsync<Permissions.Phone>();
+        try { Permissions.RequestAsync<Permissions.Phone>(); } catch (Exception) { }
 
 
     }

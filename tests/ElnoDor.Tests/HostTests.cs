@@ -1,0 +1,95 @@
+using System.Reflection;
+using System.Text.Json;
+using ElnoDor.Host;
+using ElnoDor.Server;
+
+namespace ElnoDor.Tests;
+
+[CollectionDefinition("App", DisableParallelization = true)]
+public class AppCollection { }
+
+/// <summary>
+/// The job tests' own replacement server, its data file seeded with one paid account a job and an
+/// expired one; each test starts the app through the host, as a user of the console would.
+/// </summary>
+public static class Phones
+{
+    private static readonly Lazy<SearchServer> server = new Lazy<SearchServer>(() =>
+    {
+        string folder = Folder();
+        var paid = new[] { "login", "results", "parking", "settings", "dealer", "filter", "sleep", "push", "licence" }
+            .Select(u => Account(u + "@job.de", DateTime.Now.AddYears(1)));
+        var expired = Account("expired@job.de", DateTime.Now.AddDays(-5));
+        expired["FoundCars"] = new[] { TestServer.CarLine("Ford", "Focus", 7000) };
+        expired["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem()) };
+        File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(new { Accounts = paid.Append(expired) }));
+        SearchServer s = new SearchServer(SearchServer.FreePort(), folder);
+        s.Start();
+        return s;
+    });
+
+    public static SearchServer Server => server.Value;
+
+    private static Dictionary<string, object> Account(string user, DateTime payTo) => new Dictionary<string, object>
+    {
+        ["Username"] = user, ["Password"] = TestServer.Password, ["Land"] = "Deutschland", ["Plz"] = "10115", ["PayTo"] = payTo
+    };
+
+    public static string Folder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "elnodor-" + Guid.NewGuid());
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    /// <summary>Starts the app against the job server, its data in the folder (a new one if null).</summary>
+    public static Phone Start(string folder = null, string language = "de") =>
+        Phone.Start("127.0.0.1:" + Server.Port, folder ?? Folder(), language);
+
+    /// <summary>Starts the app and logs in on the login page; waits for the page it opens.</summary>
+    public static Phone LoggedIn(string user, string opens = "Suchfilter (", string folder = null)
+    {
+        Phone phone = Start(folder);
+        Do(phone, "wait Benutzername", "type UsernameEntry " + user, "type PasswordEntry " + TestServer.Password, "tap ButtonLogin");
+        See(phone, opens);
+        return phone;
+    }
+
+    /// <summary>Types the commands into the console, each one answered without complaint.</summary>
+    public static void Do(Phone phone, params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Assert.Null(phone.Command(command));
+            phone.Host.Settle();
+        }
+    }
+
+    public static void See(Phone phone, string text) =>
+        Assert.True(phone.Screen.WaitFor(text), "not on the screen: " + text + "\n" + phone.Screen.Render());
+}
+
+[Collection("App")]
+public class HostTests
+{
+    [Fact]
+    public void EveryPage_LoadsItsXaml_AndHoldsEveryControlItsCodeNames()
+    {
+        using Phone phone = Phones.LoggedIn("licence@job.de");
+        Assembly app = typeof(ElnoDor.App.App).Assembly;
+        int named = 0;
+        foreach (Type type in app.GetTypes().Where(t => t.IsSubclassOf(typeof(Page)) && t.GetMethod("InitializeComponent", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) != null))
+        {
+            ConstructorInfo ctor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).First();
+            object[] args = ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : Activator.CreateInstance(p.ParameterType)).ToArray();
+            Page page = AppHost.Ui.Invoke(() => (Page)ctor.Invoke(args));
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
+                .Where(f => typeof(Element).IsAssignableFrom(f.FieldType) && f.GetCustomAttributes().Any(a => a.GetType().Name == "GeneratedCodeAttribute")))
+            {
+                Assert.True(field.GetValue(page) != null, type.Name + "." + field.Name + " is not in its XAML");
+                named++;
+            }
+        }
+        Assert.True(named > 100, named + " named controls");
+    }
+}

@@ -1,0 +1,123 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using ElnoDor.Host;
+
+namespace ElnoDor.Tests;
+
+/// <summary>One test a job of DESIGN.md's list, typed into the console as a user would.</summary>
+[Collection("App")]
+public class JobTests
+{
+    private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+
+    [Fact]
+    public void Job01_Start_StoredLoginGoesStraightIn_ElseTheLoginPage()
+    {
+        string folder = Phones.Folder();
+        Phones.LoggedIn("login@job.de", folder: folder).Quit();
+
+        using Phone again = Phones.Start(folder);
+        Phones.See(again, "(SuchfilterPage)");
+        Assert.DoesNotContain("Benutzername", again.Screen.Render());
+    }
+
+    [Fact]
+    public void Job02_Login_EmptyFieldAndWrongPasswordShowTheirAlerts_ThenTheAccountPagesOpen()
+    {
+        using Phone phone = Phones.Start();
+        Phones.Do(phone, "wait Benutzername", "tap ButtonLogin");
+        Phones.See(phone, "dialog: Login | Bitte Zugangsdaten eingeben!");
+        Phones.Do(phone, "answer OK", "type UsernameEntry login@job.de", "type PasswordEntry falsch", "tap ButtonLogin");
+        Phones.See(phone, "dialog: Login | Zugangsdaten unbekannt");
+        Phones.Do(phone, "answer OK", "type PasswordEntry " + TestServer.Password, "tap ButtonLogin");
+        Phones.See(phone, "Suchfilter (0)");
+        // LoginPage's UserLoggedIn reached AppShell, which shows the account's pages
+        Assert.Contains("go ErgebnissePage", phone.Command("flyout"));
+    }
+
+    [Fact]
+    public void Job03_SmartLogin_ScannedLoginCodeLogsIn()
+    {
+        using Phone phone = Phones.Start();
+        Phones.Do(phone, "wait Benutzername", "tap Smart-Login", "scan " + Base64("LoginData\tlogin@job.de\t" + TestServer.Password));
+        Phones.See(phone, "Suchfilter (");
+    }
+
+    [Fact]
+    public void Job07_NewListingAppearsOnTheResults_TitleCountRises_PhoneVibratesAndSounds()
+    {
+        using Phone phone = Phones.LoggedIn("results@job.de");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername Golf", "type EntryPriceTo 20000", "tap Speichern");
+        Phones.See(phone, "Golf");
+        Phones.Do(phone, "go ErgebnissePage");
+        Phones.See(phone, "Ergebnisse (0)");
+
+        File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("VW", "Golf", 15000), TestServer.CarLine("VW", "Golf", 25000) });
+        Phones.See(phone, "Ergebnisse (1)");
+        Phones.See(phone, "#1: VW Golf | 15.000 €");
+        Phones.See(phone, "vibrate");
+        Phones.See(phone, "sound");
+    }
+
+    [Fact]
+    public void Job08_Results_ParkMovesTheListingToTheParkingLot_WhereItsSellerIsCalled()
+    {
+        using Phone phone = Phones.LoggedIn("parking@job.de");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername Polo", "tap Speichern", "go ErgebnissePage");
+        File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("VW", "Polo", 6000) });
+        Phones.See(phone, "#1: VW Polo");
+
+        Phones.Do(phone, "tap 1 ButtonPark");
+        Phones.See(phone, "list: 0 rows");
+        Phones.Do(phone, "go ParkplatzPage");
+        Phones.See(phone, "Parkplatz (1)");
+        Phones.See(phone, "#1: VW Polo");
+        Phones.Do(phone, "tap 1 ButtonCall");
+        Phones.See(phone, "dial: 4940123456");
+    }
+
+    [Fact]
+    public void Job08_OpenListing_ExpiredAccountIsSentToTheLicencePage()
+    {
+        using Phone phone = Phones.LoggedIn("expired@job.de", opens: "#1: Ford Focus");
+        Phones.Do(phone, "tap 1 ButtonSource");
+        Phones.See(phone, "(LizenzPage)");
+        Assert.DoesNotContain(phone.Host.Requests, r => r.StartsWith("browser"));
+    }
+
+    [Fact]
+    public void Job13_Settings_SwitchesPersistOverARestart()
+    {
+        string folder = Phones.Folder();
+        using (Phone phone = Phones.LoggedIn("settings@job.de", folder: folder))
+        {
+            Phones.Do(phone, "go SettingsPage", "toggle SwitchVibration off", "toggle SwitchNettoPreisAnzeigen on", "toggle SwitchNeueFahrzeugeOben on");
+        }
+        using Phone again = Phones.Start(folder);
+        Phones.See(again, "(SuchfilterPage)");
+        Phones.Do(again, "go SettingsPage");
+        Phones.See(again, "[SwitchVibration] switch: off");
+        Phones.See(again, "[SwitchNettoPreisAnzeigen] switch: on");
+        Phones.See(again, "[SwitchNeueFahrzeugeOben] switch: on");
+    }
+
+    [Fact]
+    public void Job15_ScannedCallServerInfo_ConnectsToTheDealerPc_WhichDialsACalltoNumber()
+    {
+        using TcpListener pc = new TcpListener(IPAddress.Loopback, 0);
+        pc.Start();
+        int port = ((IPEndPoint)pc.LocalEndpoint).Port;
+        using Phone phone = Phones.LoggedIn("dealer@job.de");
+        Phones.Do(phone, "go TelefoniePage", "tap Verbinden", "scan " + Base64("CallServerInfo\t127.0.0.1:" + port));
+
+        using TcpClient app = pc.AcceptTcpClient();
+        StreamWriter w = new StreamWriter(app.GetStream(), Encoding.ASCII) { AutoFlush = true };
+        StreamReader r = new StreamReader(app.GetStream(), Encoding.ASCII);
+        w.WriteLine("CMDS");
+        w.WriteLine("PING");
+        Assert.Equal("PONG", r.ReadLine());
+        w.WriteLine("callto:0301234567");
+        Phones.See(phone, "dial: 0301234567");
+    }
+}
