@@ -24,11 +24,12 @@ namespace Firebase.Messaging
 
         public void SubscribeToTopic(string topic) => Android.DeviceLog.Add("topic", topic);
 
-        public Task<object> GetToken()
+        /// <summary>Like the device, the token arrives later, not within the call.</summary>
+        public Task<object> GetToken() => Task.Run(() =>
         {
             Android.DeviceLog.Add("token", Token);
-            return Task.FromResult<object>(Token);
-        }
+            return (object)Token;
+        });
     }
 
     public class RemoteMessage

@@ -42,9 +42,9 @@ namespace Microsoft.Maui.Controls
             foreach (var s in targets)
             {
                 if (s.Callback != null)
-                    s.Callback.DynamicInvoke(sender);
+                    ((Action<TSender>)s.Callback)(sender);
                 else if (s.Target.Target is object target)
-                    s.Method.Invoke(target, new object[] { sender });
+                    ((Action<TSender>)Delegate.CreateDelegate(typeof(Action<TSender>), target, s.Method))(sender);
             }
         }
     }
