@@ -1,5 +1,6 @@
 // Part of the search server replacement (see Program.cs): what server.json holds, and the match
 // of one listing against one filter.
+using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
 using SolroNex.Shared;
 
@@ -49,6 +50,7 @@ namespace ElnoDor.Server
         public string ActiveDevice = "";
         public Dictionary<string, DeviceState> Devices = new Dictionary<string, DeviceState>();
 
+        [JsonIgnore]
         public bool LicenceRuns
         {
             get { return PayTo > DateTime.Now && !Gesperrt; }

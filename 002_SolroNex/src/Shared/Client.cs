@@ -84,6 +84,7 @@ namespace SolroNex.Shared
 
         private static Calculator calculator;
         private static bool calculatorFailed;
+        private static readonly object calculatorLock = new object();
         private readonly object sync = new object();
         private bool disposed;
         private bool useHttps = true;
@@ -191,8 +192,12 @@ namespace SolroNex.Shared
                             {
                                 CallUser("SetDeviceToken", "token", DeviceToken);
                             }
-                            searchStoppedRaised = false;
-                            loaded = true;
+                            lock (sync)
+                            {
+                                disposed = false;
+                                searchStoppedRaised = false;
+                                loaded = true;
+                            }
                         }
                     }
                 }
@@ -448,7 +453,7 @@ namespace SolroNex.Shared
             {
                 return;
             }
-            lock (typeof(Calculator))
+            lock (calculatorLock)
             {
                 if (calculator == null && !calculatorFailed)
                 {
