@@ -30,7 +30,7 @@ public static class TestServer
         lists["FoundCars"] = new[] { CarLine("Opel", "Corsa", 5000), CarLine("Opel", "Corsa", 6000), CarLine("Opel", "Corsa", 7000) };
         var analyse = Account("analyse@test.de");
         analyse["BetaTester"] = true;
-        var data = new { Accounts = new[] { Account("filter@test.de"), Account("search@test.de"), Account("devices@test.de"), expired, full, lists, analyse } };
+        var data = new { Accounts = new[] { Account("filter@test.de"), Account("search@test.de"), Account("devices@test.de"), Account("reload@test.de"), expired, full, lists, analyse } };
         File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(data));
         SearchServer s = new SearchServer(SearchServer.FreePort(), folder);
         s.Start();
@@ -246,6 +246,21 @@ public class ClientTests
         Assert.True(TestServer.WaitFor(() => first.OtherClientOnline));
         Assert.False(second.OtherClientOnline);
         first.Dispose();
+    }
+
+    [Fact]
+    public async Task ChangeFromAnotherDevice_ReloadsTheList()
+    {
+        Client other = TestServer.LoggedIn("reload@test.de");
+        Client client = TestServer.LoggedIn("reload@test.de");
+        bool reloaded = false;
+        client.FilterReloaded += (s, e) => reloaded = true;
+        client.StartReceiveCars();
+
+        await other.AddFilterAsync(new FilterItem { hersteller = "Fiat" });
+        Assert.True(TestServer.WaitFor(() => reloaded));
+        Assert.Equal("Fiat", Assert.Single(client.SearchFilters).hersteller);
+        client.Dispose();
     }
 
     [Fact]
