@@ -590,12 +590,15 @@ namespace SolroNex.Shared
             {
                 return false;
             }
-            bool changed = !answer.Equals(lastInfoText) || InternetError;
+            Dictionary<string, string> values = ApplyInfo(answer);
+            // The server's clock moves at every read and is no change.
+            values.Remove("ServerDate");
+            string state = string.Join("\n", values.Values);
+            bool changed = !state.Equals(lastInfoText) || InternetError;
             InternetError = false;
-            ApplyInfo(answer);
+            lastInfoText = state;
             if (changed)
             {
-                lastInfoText = answer;
                 UserInfoChanged?.Invoke(this, EventArgs.Empty);
             }
             return true;
