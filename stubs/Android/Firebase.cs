@@ -25,7 +25,7 @@ namespace Firebase.Messaging
         public void SubscribeToTopic(string topic) => Android.DeviceLog.Add("topic", topic);
 
         /// <summary>Like the device, the token arrives later, not within the call.</summary>
-        public Task<object> GetToken() => Task.Run(() =>
+        public Task<object> GetToken() => Task.Delay(200).ContinueWith(_ =>
         {
             Android.DeviceLog.Add("token", Token);
             return (object)Token;

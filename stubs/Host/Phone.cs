@@ -41,12 +41,15 @@ public class Phone : IDisposable
         return phone;
     }
 
-    /// <summary>A new start is a new process on Android: no message subscriptions are left.</summary>
+    /// <summary>A new start is a new process on Android: no message subscriptions are left and no
+    /// string table is loaded.</summary>
     static void NewProcess()
     {
         const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
         var subscriptions = typeof(MessagingCenter).GetField("subscriptions", flags).GetValue(null);
         lock (subscriptions) ((System.Collections.IList)subscriptions).Clear();
+        SolroNex.Shared.Language.Strings.RawItems.Clear();
+        SolroNex.Shared.Language.Strings.RawItemsDE.Clear();
     }
 
     /// <summary>The app leaves the screen: the activity pauses and stops.</summary>

@@ -67,7 +67,7 @@ public class Screen
         if (e is VisualElement { IsVisible: false }) return;
         var line = Describe(e);
         if (e is Label or TextCell && line != null) texts.Add(line.Substring(line.IndexOf(':') + 2));
-        else if (e.StyleId != null && e is View) texts.Add($"[{e.StyleId}]");
+        else if (e.StyleId != null && e is View) texts.Add($"[{e.StyleId}]" + (e is Switch or CheckBox ? line[line.IndexOf(':')..] : ""));
         else if (line != null) texts.Add(line);
         foreach (var child in Children(e)) Collect(child, texts);
     }

@@ -64,7 +64,7 @@ public class JobTests
     public void Job08_Results_ParkMovesTheListingToTheParkingLot_WhereItsSellerIsCalled()
     {
         using Phone phone = Phones.LoggedIn("parking@job.de");
-        Phones.Do(phone, "tap fc_add", "type EntryFiltername Polo", "tap Speichern", "go ErgebnissePage");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername Polo", "tap Speichern", "wait Suchfilter (1)", "go ErgebnissePage");
         File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("VW", "Polo", 6000) });
         Phones.See(phone, "#1: VW Polo");
 
@@ -119,5 +119,78 @@ public class JobTests
         Assert.Equal("PONG", r.ReadLine());
         w.WriteLine("callto:0301234567");
         Phones.See(phone, "dial: 0301234567");
+    }
+
+    [Fact]
+    public void Job04_Register_ChecksItsFields_ThenTheNewAccountLogsIn()
+    {
+        using Phone phone = Phones.Start();
+        Phones.Do(phone, "wait Benutzername", "tap Registrieren", "wait Passwort wiederholen",
+            "type VornameEntry Erika", "type NameEntry Muster", "type StrasseEntry Hauptstr. 1", "type EntryPlz 10115",
+            "type EntryOrt Berlin", "pick PikerLand Deutschland", "type EmailEntry neu@job.de", "type PhoneEntry 0301234",
+            "type PasswordEntry kurz", "type PasswordEntryRepeat kurz", "tap Registrieren");
+        Phones.See(phone, "Passwort muss mindestens 6 zeichen haben");
+        Phones.Do(phone, "answer OK", "type PasswordEntry geheim1", "type PasswordEntryRepeat geheim1", "tap Registrieren");
+        Phones.See(phone, "Sie haben sich erfolgreich registriert!");
+        Phones.Do(phone, "answer OK");
+        Phones.See(phone, "(SuchfilterPage)");
+    }
+
+    [Fact]
+    public void Job05_Filters_AddCopySwitchOffAndDelete()
+    {
+        using Phone phone = Phones.LoggedIn("filter@job.de");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername Kombi", "tap Speichern");
+        Phones.See(phone, "Suchfilter (1)");
+        Phones.Do(phone, "tap 1 ButtonCopy", "type EntryFiltername Kombi 2", "tap Speichern");
+        Phones.See(phone, "Suchfilter (2)");
+        Phones.See(phone, "Kombi 2");
+        Phones.Do(phone, "tap 1 SwitchAktiv");
+        Phones.Do(phone, "tap 2 ButtonDelete");
+        Phones.See(phone, "Auswahl löschen?");
+        Phones.Do(phone, "answer Ja");
+        Phones.See(phone, "Suchfilter (1)");
+        Phones.See(phone, "[SwitchAktiv]: off");
+    }
+
+    [Fact]
+    public void Job17_SleepAndResume_ListingsFoundMeanwhileShowAfterwards()
+    {
+        using Phone phone = Phones.LoggedIn("sleep@job.de");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername Astra", "tap Speichern", "wait Suchfilter (1)", "go ErgebnissePage", "pause");
+        Assert.Contains("channel: default FCM Notifications", phone.Host.Requests);
+        File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("Opel", "Astra", 8000) });
+        Thread.Sleep(1500);
+        Assert.DoesNotContain("Opel Astra", phone.Screen.Render());
+        Phones.Do(phone, "resume");
+        Phones.See(phone, "#1: Opel Astra");
+    }
+
+    [Fact]
+    public void Job18_PushTokenReachesTheServer_AndAMessageIsNotified()
+    {
+        using Phone phone = Phones.LoggedIn("push@job.de");
+        Phones.Do(phone, "push token tok-4711", "push Neue Fahrzeuge gefunden");
+        Phones.See(phone, "notify: 100 FenvoNix Autosuchprogramm | Neue Fahrzeuge gefunden");
+        Assert.True(TestServer.WaitFor(() => File.ReadAllText(Phones.Server.DataFile).Contains("tok-4711")));
+    }
+
+    [Fact]
+    public void Job12_LicencePage_ShowsTheState_AndBuyingOpensThePaymentPage()
+    {
+        using Phone phone = Phones.LoggedIn("expired@job.de", opens: "#1: Ford Focus");
+        Phones.Do(phone, "go LizenzPage");
+        Phones.See(phone, "[LabelLoggedAs] label: expired@job.de");
+        Phones.See(phone, "[LabelBezahltBis] label: Abgelaufen!");
+        Phones.Do(phone, "tap ButtonKaufen");
+        Phones.See(phone, "browser: https://server.example/bezahlen?mid=" + Base64("expired@job.de\t" + TestServer.Password));
+    }
+
+    [Fact]
+    public void Job20_TextsInTheDevicesLanguage()
+    {
+        using Phone phone = Phones.Start(language: "en");
+        Phones.Do(phone, "wait Username", "tap ButtonLogin");
+        Phones.See(phone, "dialog: Login | Please enter your login details!");
     }
 }
