@@ -213,16 +213,20 @@ public class Screen
         var page = host.CurrentPage;
         var tool = page.ToolbarItems.FirstOrDefault(t => t.StyleId == what || ToolText(t) == what);
         if (tool != null) return Do(() => ((IMenuItemController)tool).Activate());
-        // "tap <list> <row> <control>" or "tap <row> <control>" taps a control in a list row
-        var w = what.Split(' ');
-        if (w.Length >= 2 && int.TryParse(w[^2], out var n))
+        // "tap <row> <control>" or "tap <list> <row> <control>" taps a control in a list row
+        var w = what.Split(' ', 3);
+        Element list = null;
+        int n = 0;
+        if (w.Length > 1 && int.TryParse(w[0], out n))
+            (list, what) = (All(page).FirstOrDefault(e => e is ItemsView or ListView), what.Substring(w[0].Length + 1));
+        else if (w.Length > 2 && int.TryParse(w[1], out n) && Find(w[0]) is ItemsView or ListView)
+            (list, what) = (Find(w[0]), w[2]);
+        if (list != null)
         {
-            var list = w.Length == 3 ? Find(w[0]) : All(page).FirstOrDefault(e => e is ItemsView or ListView);
-            if (list == null) return "no list";
             var r = Rows(list);
             if (n < 1 || n > r.Count) return "no row " + n;
-            var target = Find(r[n - 1].Value, w[^1]);
-            return target == null ? "no " + w[^1] + " in row " + n : Touch(target);
+            var target = Find(r[n - 1].Value, what);
+            return target == null ? "no " + what + " in row " + n : Touch(target);
         }
         var e = Find(what);
         return e == null ? "nothing named " + what : Touch(e);

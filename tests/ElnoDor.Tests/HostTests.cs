@@ -17,12 +17,17 @@ public static class Phones
     private static readonly Lazy<SearchServer> server = new Lazy<SearchServer>(() =>
     {
         string folder = Folder();
-        var paid = new[] { "login", "results", "parking", "settings", "dealer", "filter", "sleep", "push", "licence" }
+        var paid = new[] { "login", "results", "parking", "settings", "dealer", "filter", "sleep", "push", "licence", "distance", "other", "multiselect" }
             .Select(u => Account(u + "@job.de", DateTime.Now.AddYears(1)));
+        var details = Account("details@job.de", DateTime.Now.AddYears(1));
+        details["BetaTester"] = true;
+        details["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem { Status = SolroNex.Shared.StatusItem.Inaktiv }) };
+        details["FoundCars"] = new[] { TestServer.CarLine("Mercedes", "C 200", 21000, plz: "10115").Replace("]]", "|:||:|1]]"), TestServer.CarLine("Opel", "Corsa", 4000) };
+        details["ParkedCars"] = new[] { TestServer.CarLine("BMW", "320", 12000), TestServer.CarLine("Audi", "A3", 9000) };
         var expired = Account("expired@job.de", DateTime.Now.AddDays(-5));
         expired["FoundCars"] = new[] { TestServer.CarLine("Ford", "Focus", 7000) };
         expired["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem()) };
-        File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(new { Accounts = paid.Append(expired) }));
+        File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(new { Accounts = paid.Append(expired).Append(details) }));
         SearchServer s = new SearchServer(SearchServer.FreePort(), folder);
         s.Start();
         return s;

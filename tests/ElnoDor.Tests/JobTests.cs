@@ -193,4 +193,81 @@ public class JobTests
         Phones.Do(phone, "wait Username", "tap ButtonLogin");
         Phones.See(phone, "dialog: Login | Please enter your login details!");
     }
+
+    [Fact]
+    public void Job06_EditFilter_MultiSelectListsFillTheFilter()
+    {
+        using Phone phone = Phones.LoggedIn("multiselect@job.de");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername BMW Kombi", "tap CategoryLabel", "wait Limousine",
+            "tap 4 Limousine", "tap 3 Kombi", "tap ButtonOk", "pick PikerHersteller BMW", "tap ModellLabel", "wait X3", "tap 2 3er", "tap ButtonOk");
+        Phones.See(phone, "[CategoryLabel] label: Kombi, Limousine");
+        Phones.See(phone, "[ModellLabel] label: 3er");
+        Phones.Do(phone, "tap Speichern");
+        Phones.See(phone, "BMW Kombi");
+        Phones.See(phone, "Kombi, Limousine, BMW | 3er");
+    }
+
+    [Fact]
+    public void Job09_10_VehicleDetails_AndItsComparableCars()
+    {
+        using Phone phone = Phones.LoggedIn("details@job.de", opens: "#1: Mercedes C 200");
+        Phones.Do(phone, "select 1");
+        Phones.See(phone, "[LabelModell] label: Mercedes C 200");
+        Phones.See(phone, "[LabelPreis] label: 21.000 €");
+        Phones.Do(phone, "tap PhonesListview 1 49 40123456");
+        Phones.See(phone, "dial: 49 40123456");
+        File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("Mercedes", "C 200", 19500) });
+        Phones.Do(phone, "tap ButtonVergleichbareAbzeigen");
+        Phones.See(phone, "(AnalysePage)");
+        Phones.See(phone, "#1: Mercedes C 200 | 19.500 €");
+    }
+
+    [Fact]
+    public void Job11_ParkingLot_ListsSortsAndDeletes()
+    {
+        using Phone phone = Phones.LoggedIn("details@job.de", opens: "#1: Mercedes C 200");
+        Phones.Do(phone, "go ParkplatzPage");
+        Phones.See(phone, "Parkplatz (2)");
+        Phones.Do(phone, "tap fc_sort");
+        Phones.See(phone, "dialog: ");
+        Phones.Do(phone, "answer Preis aufsteigend");
+        Phones.See(phone, "#1: Audi A3");
+        Phones.Do(phone, "tap 1 ButtonDelete", "answer Ja");
+        Phones.See(phone, "Parkplatz (1)");
+        Assert.DoesNotContain("Audi A3", phone.Screen.Render());
+    }
+
+    [Fact]
+    public void Job14_DistanceToTheSeller_FromTheSettingsPostalCode()
+    {
+        using Phone phone = Phones.LoggedIn("distance@job.de");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername Alle", "tap Speichern", "wait Suchfilter (1)",
+            "go SettingsPage", "type EntryPlz 20095", "go ErgebnissePage");
+        File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("Seat", "Leon", 11000, plz: "20095") });
+        Phones.See(phone, "#1: Seat Leon");
+        string row = phone.Screen.Render().Split('\n').First(l => l.Contains("#1: Seat Leon"));
+        Assert.Matches(@"\| \d+ km \|", row);
+        Assert.DoesNotContain("253 km", row);
+    }
+
+    [Fact]
+    public void Job16_DebugPage_ShowsTheLog_AndClearsIt()
+    {
+        using Phone phone = Phones.LoggedIn("details@job.de", opens: "#1: Mercedes C 200");
+        Phones.Do(phone, "go DebugPage");
+        Phones.See(phone, "MainActivity.OnResume()");
+        Phones.Do(phone, "tap fc_delete");
+        Phones.See(phone, "[ListViewLog] list: 0 rows");
+    }
+
+    [Fact]
+    public void Job19_AnotherDeviceLogsIn_TheLicencePageSaysSo()
+    {
+        using Phone phone = Phones.LoggedIn("other@job.de");
+        Phones.Do(phone, "go LizenzPage");
+        Phones.See(phone, "[LabelSuche] label: läuft.");
+        SolroNex.Shared.Client second = new SolroNex.Shared.Client { AutoSetHost = false, CurrentHost = "127.0.0.1:" + Phones.Server.Port };
+        second.Login("other@job.de", TestServer.Password);
+        Phones.See(phone, "[LabelSuche] label: Andere Version Online");
+    }
 }
