@@ -103,22 +103,30 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_ScannedCallServerInfo_ConnectsToTheDealerPc_WhichDialsACalltoNumber()
+    public void Job15_ScannedCallServerInfo_ConnectsToTheDealerPc_WhichDials_AndIsRestoredAtStart()
     {
         using TcpListener pc = new TcpListener(IPAddress.Loopback, 0);
         pc.Start();
         int port = ((IPEndPoint)pc.LocalEndpoint).Port;
-        using Phone phone = Phones.LoggedIn("dealer@job.de");
-        Phones.Do(phone, "go TelefoniePage", "tap Verbinden", "scan " + Base64("CallServerInfo\t127.0.0.1:" + port));
-
-        using TcpClient app = pc.AcceptTcpClient();
-        StreamWriter w = new StreamWriter(app.GetStream(), Encoding.ASCII) { AutoFlush = true };
-        StreamReader r = new StreamReader(app.GetStream(), Encoding.ASCII);
-        w.WriteLine("CMDS");
-        w.WriteLine("PING");
-        Assert.Equal("PONG", r.ReadLine());
-        w.WriteLine("callto:0301234567");
-        Phones.See(phone, "dial: 0301234567");
+        string folder = Phones.Folder();
+        using (Phone phone = Phones.LoggedIn("dealer@job.de", folder: folder))
+        {
+            Phones.Do(phone, "go TelefoniePage", "tap Verbinden", "scan " + Base64("CallServerInfo\t127.0.0.1:" + port));
+            using TcpClient app = pc.AcceptTcpClient();
+            StreamWriter w = new StreamWriter(app.GetStream(), Encoding.ASCII) { AutoFlush = true };
+            StreamReader r = new StreamReader(app.GetStream(), Encoding.ASCII);
+            w.WriteLine("CMDS");
+            w.WriteLine("PING");
+            Assert.Equal("PONG", r.ReadLine());
+            Phones.See(phone, "[LabelStatus] label: Status: Verbunden");
+            Phones.See(phone, "[LabelIp] label: IP: 127.0.0.1:" + port);
+            w.WriteLine("callto:0301234567");
+            Phones.See(phone, "dial: 0301234567");
+        }
+        using Phone again = Phones.Start(folder);
+        Task<TcpClient> restored = pc.AcceptTcpClientAsync();
+        Assert.True(restored.Wait(10000), "the saved dealer PC is not dialled again at start");
+        restored.Result.Dispose();
     }
 
     [Fact]
