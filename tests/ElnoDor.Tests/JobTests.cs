@@ -124,9 +124,8 @@ public class JobTests
             Phones.See(phone, "dial: 0301234567");
         }
         using Phone again = Phones.Start(folder);
-        Task<TcpClient> restored = pc.AcceptTcpClientAsync();
-        Assert.True(restored.Wait(10000), "the saved dealer PC is not dialled again at start");
-        restored.Result.Dispose();
+        Assert.True(pc.Server.Poll(10_000_000, SelectMode.SelectRead), "the saved dealer PC is not dialled again at start");
+        pc.AcceptTcpClient().Dispose();
     }
 
     [Fact]
