@@ -78,6 +78,19 @@ public class JobTests
     }
 
     [Fact]
+    public void Job08_Results_SortThenDeleteAll()
+    {
+        using Phone phone = Phones.LoggedIn("sort@job.de", opens: "#1: Kia Rio");
+        Phones.Do(phone, "tap fc_sort", "answer Preis aufsteigend");
+        Phones.See(phone, "#1: Fiat Panda");
+        Phones.Do(phone, "tap fc_delete");
+        Phones.See(phone, "Möchten Sie alles löschen?");
+        Phones.Do(phone, "answer Ja");
+        Phones.See(phone, "Ergebnisse (0)");
+        Assert.True(TestServer.WaitFor(() => !File.ReadAllText(Phones.Server.DataFile).Contains("Panda")));
+    }
+
+    [Fact]
     public void Job08_OpenListing_ExpiredAccountIsSentToTheLicencePage()
     {
         using Phone phone = Phones.LoggedIn("expired@job.de", opens: "#1: Ford Focus");
