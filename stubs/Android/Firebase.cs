@@ -2,6 +2,7 @@
 // the topics subscribed are recorded in Android.DeviceLog; the host delivers a push by calling
 // OnMessageReceived with a RemoteMessage, and a new token with OnNewToken.
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 
@@ -24,12 +25,18 @@ namespace Firebase.Messaging
 
         public void SubscribeToTopic(string topic) => Android.DeviceLog.Add("topic", topic);
 
-        /// <summary>Like the device, the token arrives later, not within the call.</summary>
-        public Task<object> GetToken() => Task.Delay(200).ContinueWith(_ =>
+        /// <summary>Like the device, the token arrives later: queued on the calling thread's
+        /// context, so it comes after the work under way there (on Android, OnCreate).</summary>
+        public Task<object> GetToken()
         {
-            Android.DeviceLog.Add("token", Token);
-            return (object)Token;
-        });
+            var token = new TaskCompletionSource<object>();
+            (SynchronizationContext.Current ?? new SynchronizationContext()).Post(_ =>
+            {
+                Android.DeviceLog.Add("token", Token);
+                token.SetResult(Token);
+            }, null);
+            return token.Task;
+        }
     }
 
     public class RemoteMessage
