@@ -1,4 +1,6 @@
+using System.Diagnostics;
 using System.Reflection;
+using System.Text;
 using System.Text.Json;
 using ElnoDor.Host;
 using ElnoDor.Server;
@@ -75,6 +77,26 @@ public static class Phones
 
     public static void See(Phone phone, string text) =>
         Assert.True(phone.Screen.WaitFor(text), "not on the screen: " + text + "\n" + phone.Screen.Render());
+
+    /// <summary>Starts the built host as its own process against the server's port, its data in the
+    /// folder, and types the commands into its console; what it prints goes to the screen.</summary>
+    public static Process Run(int port, string folder, StringBuilder screen, params string[] commands)
+    {
+        Process app = Process.Start(new ProcessStartInfo("dotnet", $"ElnoDor.Host.dll 127.0.0.1:{port} {folder}")
+            { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true });
+        app.OutputDataReceived += (s, e) => { lock (screen) screen.AppendLine(e.Data); };
+        app.BeginOutputReadLine();
+        foreach (string command in commands) app.StandardInput.WriteLine(command);
+        return app;
+    }
+
+    /// <summary>Waits for the process to end by itself (its input stays open); its exit code.</summary>
+    public static int Ended(Process app)
+    {
+        Assert.True(app.WaitForExit(60_000), "the app did not end");
+        app.WaitForExit();
+        return app.ExitCode;
+    }
 }
 
 [Collection("App")]

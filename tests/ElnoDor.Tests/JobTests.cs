@@ -1,7 +1,9 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using ElnoDor.Host;
+using ElnoDor.Server;
 
 namespace ElnoDor.Tests;
 
@@ -278,6 +280,37 @@ public class JobTests
         Phones.See(phone, "MainActivity.OnResume()");
         Phones.Do(phone, "tap fc_delete");
         Phones.See(phone, "[ListViewLog] list: 0 rows");
+    }
+
+    [Fact]
+    public void Job16_DebugPageLogout_EndsTheApp_AndTheNextStartShowsTheLoginPage()
+    {
+        string folder = Phones.Folder();
+        using Process app = Phones.Run(Phones.Server.Port, folder, new StringBuilder(), "wait Benutzername", "type UsernameEntry details@job.de",
+            "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait Mercedes C 200", "go DebugPage", "tap Abmelden");
+        Assert.Equal(0, Phones.Ended(app));
+        Assert.DoesNotContain("username", File.ReadAllText(Path.Combine(folder, "preferences.json")));
+        using Phone again = Phones.Start(folder);
+        Phones.See(again, "Benutzername");
+    }
+
+    [Fact]
+    public void Job19_AccountRemovedOnTheServer_TheAppSaysSoAndEnds()
+    {
+        string folder = Phones.Folder();
+        File.WriteAllText(Path.Combine(folder, "server.json"), "{\"Accounts\":[{\"Username\":\"removed@job.de\",\"Password\":\"" + TestServer.Password + "\",\"PayTo\":\"2100-01-01T00:00:00\"}]}");
+        SearchServer server = new SearchServer(SearchServer.FreePort(), folder);
+        server.Start();
+        StringBuilder screen = new StringBuilder();
+        using Process app = Phones.Run(server.Port, Phones.Folder(), screen, "wait Benutzername", "type UsernameEntry removed@job.de",
+            "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait Suchfilter (", "go ErgebnissePage", "wait Sie wurden abgemeldet!", "answer OK");
+        Assert.True(TestServer.WaitFor(() => { lock (screen) return screen.ToString().Contains("(ErgebnissePage)"); }, 60_000), screen.ToString());
+        // The server starts again on its port without the account.
+        server.Dispose();
+        using SearchServer without = new SearchServer(server.Port, Phones.Folder());
+        without.Start();
+        Assert.Equal(0, Phones.Ended(app));
+        Assert.Contains("dialog: FenvoNix Autosuchprogramm | Sie wurden abgemeldet!", screen.ToString());
     }
 
     [Fact]
