@@ -86,6 +86,8 @@ namespace SolroNex.Shared
         private static bool calculatorFailed;
         private static readonly object calculatorLock = new object();
         private readonly object sync = new object();
+        // Held by a change to the account and by each round of the background reader.
+        private readonly SemaphoreSlim changes = new SemaphoreSlim(1, 1);
         private bool disposed;
         private bool useHttps = true;
         private string lastInfoText = "";
@@ -337,30 +339,33 @@ namespace SolroNex.Shared
 
         public async Task ParkCarAsync(Car car)
         {
-            string answer = await Task.Run(() => CallChanged("ParkCar", "carID", car.databaseID.ToString()));
-            ApplyInfo(answer);
-            knownFoundIndex = Info.FoundCarsChangedIndex;
-            knownParkedIndex = Info.ParkingCarsChangedIndex;
-            FoundCars.Remove(car);
-            ParkingCars.Add(car);
+            await ChangeAsync(values =>
+            {
+                knownFoundIndex = Info.FoundCarsChangedIndex;
+                knownParkedIndex = Info.ParkingCarsChangedIndex;
+                FoundCars.Remove(car);
+                ParkingCars.Add(car);
+            }, "ParkCar", "carID", car.databaseID.ToString());
             CarParked?.Invoke(car, EventArgs.Empty);
         }
 
         public async Task ClearFoundCarsAsync()
         {
-            string answer = await Task.Run(() => CallChanged("ClearFoundCars"));
-            ApplyInfo(answer);
-            knownFoundIndex = Info.FoundCarsChangedIndex;
-            FoundCars.Clear();
+            await ChangeAsync(values =>
+            {
+                knownFoundIndex = Info.FoundCarsChangedIndex;
+                FoundCars.Clear();
+            }, "ClearFoundCars");
             FoundCarsReloaded?.Invoke(this, EventArgs.Empty);
         }
 
         public async Task ClearParkedCarsAsync()
         {
-            string answer = await Task.Run(() => CallChanged("ClearParkedCars"));
-            ApplyInfo(answer);
-            knownParkedIndex = Info.ParkingCarsChangedIndex;
-            ParkingCars.Clear();
+            await ChangeAsync(values =>
+            {
+                knownParkedIndex = Info.ParkingCarsChangedIndex;
+                ParkingCars.Clear();
+            }, "ClearParkedCars");
             ParkedCarsReloaded?.Invoke(this, EventArgs.Empty);
         }
 
@@ -370,28 +375,46 @@ namespace SolroNex.Shared
         public async Task AddFilterAsync(FilterItem filter)
         {
             BevoreFilterAdded?.Invoke(filter, EventArgs.Empty);
-            string answer = await Task.Run(() => CallChanged("AddFilter", "filter", filter.ToSaveString()));
-            Dictionary<string, string> values = ApplyInfo(answer);
-            knownFilterIndex = Info.FilterChangedIndex;
-            filter.ID = long.Parse(values["NewFilterID"]);
-            SearchFilters.Add(filter);
+            await ChangeAsync(values =>
+            {
+                knownFilterIndex = Info.FilterChangedIndex;
+                filter.ID = long.Parse(values["NewFilterID"]);
+                SearchFilters.Add(filter);
+            }, "AddFilter", "filter", filter.ToSaveString());
             FilterAdded?.Invoke(filter, EventArgs.Empty);
         }
 
         public async Task UpdateFilterAsync(FilterItem filter)
         {
-            string answer = await Task.Run(() => CallChanged("UpdateFilter", "filter", filter.ToSaveString()));
-            ApplyInfo(answer);
-            knownFilterIndex = Info.FilterChangedIndex;
+            await ChangeAsync(values => knownFilterIndex = Info.FilterChangedIndex, "UpdateFilter", "filter", filter.ToSaveString());
         }
 
         public async Task DeleteFilterAsync(FilterItem filter)
         {
-            string answer = await Task.Run(() => CallChanged("DeleteFilter", "filterID", filter.ID.ToString()));
-            ApplyInfo(answer);
-            knownFilterIndex = Info.FilterChangedIndex;
-            SearchFilters.Remove(filter);
+            await ChangeAsync(values =>
+            {
+                knownFilterIndex = Info.FilterChangedIndex;
+                SearchFilters.Remove(filter);
+            }, "DeleteFilter", "filterID", filter.ID.ToString());
             FilterDeleted?.Invoke(filter, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Sends one change and applies its answer while the background reader waits, so the
+        /// reader never reloads a list from a change index that this change moved.
+        /// </summary>
+        private async Task ChangeAsync(Action<Dictionary<string, string>> apply, string op, params string[] nameValues)
+        {
+            await changes.WaitAsync();
+            try
+            {
+                string answer = await Task.Run(() => CallChanged(op, nameValues));
+                apply(ApplyInfo(answer));
+            }
+            finally
+            {
+                changes.Release();
+            }
         }
 
         /// <summary>
@@ -487,6 +510,7 @@ namespace SolroNex.Shared
                     }
                 }
                 ThreadReadCarsDate = DateTime.Now;
+                changes.Wait();
                 try
                 {
                     SendDeletedCars();
@@ -515,6 +539,10 @@ namespace SolroNex.Shared
                         UserInfoChanged?.Invoke(this, EventArgs.Empty);
                     }
                     TrySelectHostAgain();
+                }
+                finally
+                {
+                    changes.Release();
                 }
                 lock (sync)
                 {
