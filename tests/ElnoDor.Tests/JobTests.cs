@@ -50,9 +50,7 @@ public class JobTests
     public void Job07_NewListingAppearsOnTheResults_TitleCountRises_PhoneVibratesAndSounds()
     {
         using Phone phone = Phones.LoggedIn("results@job.de");
-        Phones.Do(phone, "tap fc_add", "type EntryFiltername Golf", "type EntryPriceTo 20000", "tap Speichern");
-        Phones.See(phone, "Golf");
-        Phones.Do(phone, "go ErgebnissePage");
+        Phones.Do(phone, "tap fc_add", "type EntryFiltername Golf", "type EntryPriceTo 20000", "tap Speichern", "wait Suchfilter (1)", "go ErgebnissePage");
         Phones.See(phone, "Ergebnisse (0)");
 
         File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("VW", "Golf", 15000), TestServer.CarLine("VW", "Golf", 25000) });
