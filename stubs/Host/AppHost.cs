@@ -95,6 +95,9 @@ public class AppHost
         if (page == null || page.Handler != null) return;
         platformEnabled.SetValue(page, true);
         page.Handler = new Handler(Context);
+        // The platform's carousel scrolls to a new Position and makes that item the current one.
+        foreach (var c in page.GetVisualTreeDescendants().OfType<CarouselView>())
+            c.PositionChanged += (s, e) => c.CurrentItem = c.ItemsSource?.Cast<object>().ElementAtOrDefault(e.CurrentPosition);
     }
 
     /// <summary>Waits until the UI thread has had nothing to do for a moment (at most 3 s).</summary>

@@ -219,14 +219,15 @@ public class Screen
         int n = 0;
         if (w.Length > 1 && int.TryParse(w[0], out n))
             (list, what) = (All(page).FirstOrDefault(e => e is ItemsView or ListView), what.Substring(w[0].Length + 1));
-        else if (w.Length > 2 && int.TryParse(w[1], out n) && Find(w[0]) is ItemsView or ListView)
-            (list, what) = (Find(w[0]), w[2]);
+        else if (w.Length > 1 && int.TryParse(w[1], out n) && Find(w[0]) is ItemsView or ListView)
+            (list, what) = (Find(w[0]), w.Length > 2 ? w[2] : null);
         if (list != null)
         {
             var r = Rows(list);
             if (n < 1 || n > r.Count) return "no row " + n;
-            var target = Find(r[n - 1].Value, what);
-            return target == null ? "no " + what + " in row " + n : Touch(target);
+            // no control named: the row's tappable view (e.g. an image)
+            var target = what == null ? All(r[n - 1].Value).FirstOrDefault(e => (e as View)?.GestureRecognizers.Count > 0) : Find(r[n - 1].Value, what);
+            return target == null ? "no " + (what ?? "tappable view") + " in row " + n : Touch(target);
         }
         var e = Find(what);
         return e == null ? "nothing named " + what : Touch(e);
