@@ -145,7 +145,7 @@ public partial class FahrzeugPage : ContentPage
 
         //Phone CollectionView...
         Phones.Clear();
-        // Only numbers of type Selected are listed; all others are left out.
+        // Only numbers of type Telefon are listed; faxes are left out.
         foreach (var item in car.telefon)
         {
             if (item.typ == Telefontyp.Telefon)

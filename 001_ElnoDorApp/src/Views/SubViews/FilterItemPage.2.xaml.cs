@@ -251,7 +251,7 @@ namespace ElnoDor.App.Views.SubViews
 
         private void SwitchFilterAktiv_Toggled(object sender, ToggledEventArgs e)
         {
-            // The switch only maps to aktiv or inaktiv, so any other StatusItem value the filter
+            // The switch only maps to Aktiv or Inaktiv, so any other StatusItem value the filter
             // held is overwritten on the first toggle.
             this.filterEdit.Status = e.Value == true ? StatusItem.Aktiv : StatusItem.Inaktiv;
         }

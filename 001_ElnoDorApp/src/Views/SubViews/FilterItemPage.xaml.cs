@@ -92,7 +92,7 @@ public partial class FilterItemPage : ContentPage
                 selectedValue = fill;
         }
         PikerMwsT.ItemsSource = listVehicle;
-        // nicht_ausgewählt is listed in the picker but shown as no selection. Clearing the picker
+        // Any (not chosen) is listed in the picker but shown as no selection. Clearing the picker
         // maps back to it in PikerMwsTSelected.
         if (filterEdit.VAT != EnumMwst.Any)
             PikerMwsT.SelectedItem = selectedValue;
@@ -551,7 +551,7 @@ public partial class FilterItemPage : ContentPage
     }
    
     /// <summary>
-    /// No selection stores nicht_ausgewählt so that it round-trips with the check in
+    /// No selection stores Any so that it round-trips with the check in
     /// SetValuesToControls.
     /// </summary>
     private void PikerMwsTSelected(object sender, EventArgs e)
