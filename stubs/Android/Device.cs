@@ -9,16 +9,9 @@ namespace Android
     public static class DeviceLog
     {
         /// <summary>Each request as "kind: detail", e.g. "sound: 2131755008", "notify: 100 Title | Text".</summary>
-        public static readonly List<string> Entries = new List<string>();
-
         public static event Action<string> Recorded;
 
-        public static void Add(string kind, string detail)
-        {
-            string entry = kind + ": " + detail;
-            lock (Entries) Entries.Add(entry);
-            Recorded?.Invoke(entry);
-        }
+        public static void Add(string kind, string detail) => Recorded?.Invoke(kind + ": " + detail);
     }
 }
 
@@ -77,10 +70,8 @@ namespace Android.Content
 
     public class Intent
     {
-        public Intent(Context context, Type type) { Type = type; }
-        public Type Type { get; }
-        public ActivityFlags Flags { get; private set; }
-        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+        public Intent(Context context, Type type) { }
+        public Intent AddFlags(ActivityFlags flags) => this;
     }
 }
 
@@ -98,10 +89,8 @@ namespace Android.Content.PM
 
     public class PackageManager
     {
-        /// <summary>The installed app's version code (the host may set it).</summary>
-        public static int AppVersionCode { get; set; } = 1;
-
-        public PackageInfo GetPackageInfo(string packageName, int flags) => new PackageInfo { VersionCode = AppVersionCode };
+        /// <summary>The installed app's version code is 1.</summary>
+        public PackageInfo GetPackageInfo(string packageName, int flags) => new PackageInfo { VersionCode = 1 };
     }
 }
 

@@ -20,8 +20,8 @@ namespace Firebase.Messaging
     {
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
 
-        /// <summary>This device's token (the host may set it before the app starts).</summary>
-        public static string Token { get; set; } = Guid.NewGuid().ToString("N");
+        /// <summary>This device's token.</summary>
+        public static string Token { get; } = Guid.NewGuid().ToString("N");
 
         public void SubscribeToTopic(string topic) => Android.DeviceLog.Add("topic", topic);
 

@@ -11,7 +11,7 @@ using Microsoft.Maui.Storage;
 
 namespace ElnoDor.Host;
 
-public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser, ILauncher,
+public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser,
     IPhoneDialer, IVibration, IDeviceDisplay, Microsoft.Maui.Controls.Internals.IFontNamedSizeService
 {
     readonly string folder, prefsFile;
@@ -37,7 +37,6 @@ public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser
         Set(typeof(DeviceInfo), "SetCurrent");
         Set(typeof(AppInfo), "SetCurrent");
         Set(typeof(Browser), "SetDefault");
-        Set(typeof(Launcher), "SetDefault");
         Set(typeof(PhoneDialer), "SetDefault");
         Set(typeof(Vibration), "SetDefault");
         Set(typeof(DeviceDisplay), "SetCurrent");
@@ -118,17 +117,13 @@ public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser
     public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
     public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
 
-    // Browser, launcher, dialler, vibration
+    // Browser, dialler, vibration
     public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
     {
         report("browser: " + uri);
         return Task.FromResult(true);
     }
 
-    public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
-    public Task<bool> OpenAsync(Uri uri) { report("open: " + uri); return Task.FromResult(true); }
-    public Task<bool> OpenAsync(OpenFileRequest request) { report("open file: " + request.File?.FullPath); return Task.FromResult(true); }
-    public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
     public bool IsSupported => true;
     public void Open(string number) => report("dial: " + number);
     public void Vibrate() => report("vibrate");

@@ -1,3 +1,5 @@
+// The host's console (not Android): starts the app against the replacement server and is its
+// screen and touch.
 namespace ElnoDor.Host;
 
 public static class Program

@@ -253,7 +253,7 @@ public class Screen
     string Pick(string name, string choice)
     {
         if (Find(name) is not Picker p) return "no picker " + name;
-        var items = p.ItemsSource?.Cast<object>().Select(i => p.ItemDisplayBinding == null ? i?.ToString() : i?.ToString()).ToList() ?? p.Items.ToList();
+        var items = p.ItemsSource?.Cast<object>().Select(i => i?.ToString()).ToList() ?? p.Items.ToList();
         var i = items.FindIndex(s => s?.Equals(choice, StringComparison.OrdinalIgnoreCase) == true);
         if (i < 0 && int.TryParse(choice, out var n)) i = n - 1;
         if (i < 0 || i >= items.Count) return $"no '{choice}' in {name}: {string.Join(", ", items)}";

@@ -8,14 +8,13 @@ using System.Threading.Tasks;
 
 namespace Plugin.InAppBilling
 {
-    public enum ItemType { InAppPurchase, Subscription }
+    public enum ItemType { InAppPurchase }
 
-    public enum PurchaseState { Unknown, Purchased, Canceled, PaymentPending }
+    public enum PurchaseState { Unknown, Purchased, PaymentPending }
 
     public class InAppBillingProduct
     {
         public string ProductId { get; set; }
-        public string Name { get; set; }
         public string LocalizedPrice { get; set; }
     }
 
@@ -46,7 +45,7 @@ namespace Plugin.InAppBilling
 
         /// <summary>The store knows the product ids asked for, but no price.</summary>
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds) =>
-            Task.FromResult(productIds.Select(id => new InAppBillingProduct { ProductId = id, Name = id, LocalizedPrice = "" }).ToList().AsEnumerable());
+            Task.FromResult(productIds.Select(id => new InAppBillingProduct { ProductId = id, LocalizedPrice = "" }).ToList().AsEnumerable());
 
         public Task<IEnumerable<InAppBillingPurchase>> GetPurchasesAsync(ItemType itemType)
         {

@@ -360,7 +360,6 @@ namespace ElnoDor.Server
             text.Append("ServerDate\t" + DateTime.Now.ToString(Client.culture) + "\n");
             text.Append("OtherClientOnline\t" + (a.ActiveDevice != "" && a.ActiveDevice != deviceID) + "\n");
             text.Append("PayUrl\t" + data.PayUrl + "\n");
-            text.Append("PayMethod\t2\n");
             text.Append("DeviceToken\t" + (device?.Token ?? "") + "\n");
             text.Append("Land\t" + a.Land + "\n");
             text.Append("Plz\t" + a.Plz);

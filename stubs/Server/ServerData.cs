@@ -106,6 +106,13 @@ namespace ElnoDor.Server
             {
                 return false;
             }
+            if ((f.farben.Count > 0 && !f.farben.Contains(c.farbe, StringComparer.OrdinalIgnoreCase))
+                || (f.anbieter.Count > 0 && !f.anbieter.Contains(c.sellerType))
+                || (f.Interior.Count > 0 && !f.Interior.Contains(c.interior))
+                || (f.Börsen.Count > 0 && !f.Börsen.Contains(c.quelle, StringComparer.OrdinalIgnoreCase)))
+            {
+                return false;
+            }
             string text = (c.hersteller + " " + c.modell + " " + c.beschreibung + " " + c.besonderheitenString).ToLower();
             Func<string, bool> contains = word => text.Contains(word.ToLower());
             if (f.Suchen.Count > 0 && (f.UNDSuchen ? !f.Suchen.All(contains) : !f.Suchen.Any(contains)))

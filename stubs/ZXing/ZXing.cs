@@ -9,7 +9,7 @@ using Microsoft.Maui.Hosting;
 namespace ZXing.Net.Maui
 {
     [Flags]
-    public enum BarcodeFormats { None = 0, QrCode = 1, DataMatrix = 2, Code128 = 4, Ean13 = 8, All = ~0 }
+    public enum BarcodeFormats { None = 0, All = ~0 }
 
     public class BarcodeReaderOptions
     {
@@ -21,7 +21,6 @@ namespace ZXing.Net.Maui
     public class BarcodeResult
     {
         public string Value { get; set; }
-        public BarcodeFormats Format { get; set; }
     }
 
     public class BarcodeDetectionEventArgs : EventArgs
@@ -42,7 +41,7 @@ namespace ZXing.Net.Maui.Controls
         /// <summary>The camera saw these codes (called by the host).</summary>
         public void Detect(params string[] values) =>
             BarcodesDetected?.Invoke(this, new ZXing.Net.Maui.BarcodeDetectionEventArgs(
-                values.Select(v => new ZXing.Net.Maui.BarcodeResult { Value = v, Format = ZXing.Net.Maui.BarcodeFormats.QrCode }).ToArray()));
+                values.Select(v => new ZXing.Net.Maui.BarcodeResult { Value = v }).ToArray()));
     }
 
     public static class AppHostBuilderExtensions

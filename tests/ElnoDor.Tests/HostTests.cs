@@ -111,7 +111,7 @@ public class HostTests
         foreach (Type type in app.GetTypes().Where(t => t.IsSubclassOf(typeof(Page)) && t.GetMethod("InitializeComponent", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) != null))
         {
             ConstructorInfo ctor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).First();
-            object[] args = ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : Activator.CreateInstance(p.ParameterType)).ToArray();
+            object[] args = ctor.GetParameters().Select(p => Activator.CreateInstance(p.ParameterType)).ToArray();
             Page page = AppHost.Ui.Invoke(() => (Page)ctor.Invoke(args));
             foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
                 .Where(f => typeof(Element).IsAssignableFrom(f.FieldType) && f.GetCustomAttributes().Any(a => a.GetType().Name == "GeneratedCodeAttribute")))

@@ -311,13 +311,10 @@ namespace SolroNex.Shared
         public void DeleteCar(Car car)
         {
             bool parked = ParkingCars.Contains(car);
-            if (parked)
+            ObservableCollection<Car> list = parked ? ParkingCars : FoundCars;
+            lock (list)
             {
-                ParkingCars.Remove(car);
-            }
-            else
-            {
-                FoundCars.Remove(car);
+                list.Remove(car);
             }
             lock (deleteCarItems)
             {
@@ -326,6 +323,7 @@ namespace SolroNex.Shared
             CarDeleted?.Invoke(car, EventArgs.Empty);
             Task.Run(() =>
             {
+                changes.Wait();
                 try
                 {
                     SendDeletedCars();
@@ -333,6 +331,10 @@ namespace SolroNex.Shared
                 catch (Exception ex)
                 {
                     WriteLog("Client.DeleteCar()", ex.Message);
+                }
+                finally
+                {
+                    changes.Release();
                 }
             });
         }
@@ -343,8 +345,14 @@ namespace SolroNex.Shared
             {
                 knownFoundIndex = Info.FoundCarsChangedIndex;
                 knownParkedIndex = Info.ParkingCarsChangedIndex;
-                FoundCars.Remove(car);
-                ParkingCars.Add(car);
+                lock (FoundCars)
+                {
+                    FoundCars.Remove(car);
+                }
+                lock (ParkingCars)
+                {
+                    ParkingCars.Add(car);
+                }
             }, "ParkCar", "carID", car.databaseID.ToString());
             CarParked?.Invoke(car, EventArgs.Empty);
         }
@@ -354,7 +362,10 @@ namespace SolroNex.Shared
             await ChangeAsync(values =>
             {
                 knownFoundIndex = Info.FoundCarsChangedIndex;
-                FoundCars.Clear();
+                lock (FoundCars)
+                {
+                    FoundCars.Clear();
+                }
             }, "ClearFoundCars");
             FoundCarsReloaded?.Invoke(this, EventArgs.Empty);
         }
@@ -364,7 +375,10 @@ namespace SolroNex.Shared
             await ChangeAsync(values =>
             {
                 knownParkedIndex = Info.ParkingCarsChangedIndex;
-                ParkingCars.Clear();
+                lock (ParkingCars)
+                {
+                    ParkingCars.Clear();
+                }
             }, "ClearParkedCars");
             ParkedCarsReloaded?.Invoke(this, EventArgs.Empty);
         }
@@ -379,7 +393,10 @@ namespace SolroNex.Shared
             {
                 knownFilterIndex = Info.FilterChangedIndex;
                 filter.ID = long.Parse(values["NewFilterID"]);
-                SearchFilters.Add(filter);
+                lock (SearchFilters)
+                {
+                    SearchFilters.Add(filter);
+                }
             }, "AddFilter", "filter", filter.ToSaveString());
             FilterAdded?.Invoke(filter, EventArgs.Empty);
         }
@@ -394,7 +411,10 @@ namespace SolroNex.Shared
             await ChangeAsync(values =>
             {
                 knownFilterIndex = Info.FilterChangedIndex;
-                SearchFilters.Remove(filter);
+                lock (SearchFilters)
+                {
+                    SearchFilters.Remove(filter);
+                }
             }, "DeleteFilter", "filterID", filter.ID.ToString());
             FilterDeleted?.Invoke(filter, EventArgs.Empty);
         }
@@ -593,15 +613,18 @@ namespace SolroNex.Shared
             List<Car> cars = ReadCars(CallChanged("GetNewCars"));
             if (cars.Count > 0)
             {
-                foreach (Car car in cars)
+                lock (FoundCars)
                 {
-                    if (ShowNewCarsOnTop)
+                    foreach (Car car in cars)
                     {
-                        FoundCars.Insert(0, car);
-                    }
-                    else
-                    {
-                        FoundCars.Add(car);
+                        if (ShowNewCarsOnTop)
+                        {
+                            FoundCars.Insert(0, car);
+                        }
+                        else
+                        {
+                            FoundCars.Add(car);
+                        }
                     }
                 }
                 NewCarsReceived?.Invoke(this, new NewCarsReceivedEventArgs(cars));
@@ -682,10 +705,6 @@ namespace SolroNex.Shared
             }
             OtherClientOnline = values.GetValueOrDefault("OtherClientOnline", "False").Equals("True");
             DebugPUrl = values.GetValueOrDefault("PayUrl", DebugPUrl);
-            if (values.TryGetValue("PayMethod", out string method))
-            {
-                DebugP = int.Parse(method);
-            }
             return values;
         }
 
@@ -693,18 +712,21 @@ namespace SolroNex.Shared
         {
             string answer = CallChanged("GetFilters");
             knownFilterIndex = Info.FilterChangedIndex;
-            SearchFilters.Clear();
-            foreach (string line in answer.Split('\n'))
+            lock (SearchFilters)
             {
-                if (line.Trim().Length > 0)
+                SearchFilters.Clear();
+                foreach (string line in answer.Split('\n'))
                 {
-                    try
+                    if (line.Trim().Length > 0)
                     {
-                        SearchFilters.Add(FilterItem.fromString(line.TrimEnd('\r')));
-                    }
-                    catch (Exception ex)
-                    {
-                        WriteLog("Client.LoadFilters()", ex.Message);
+                        try
+                        {
+                            SearchFilters.Add(FilterItem.fromString(line.TrimEnd('\r')));
+                        }
+                        catch (Exception ex)
+                        {
+                            WriteLog("Client.LoadFilters()", ex.Message);
+                        }
                     }
                 }
             }
@@ -721,10 +743,13 @@ namespace SolroNex.Shared
             {
                 cars.Reverse();
             }
-            FoundCars.Clear();
-            foreach (Car car in cars)
+            lock (FoundCars)
             {
-                FoundCars.Add(car);
+                FoundCars.Clear();
+                foreach (Car car in cars)
+                {
+                    FoundCars.Add(car);
+                }
             }
         }
 
@@ -732,10 +757,13 @@ namespace SolroNex.Shared
         {
             List<Car> cars = ReadCars(CallChanged("GetParkedCars"));
             knownParkedIndex = Info.ParkingCarsChangedIndex;
-            ParkingCars.Clear();
-            foreach (Car car in cars)
+            lock (ParkingCars)
             {
-                ParkingCars.Add(car);
+                ParkingCars.Clear();
+                foreach (Car car in cars)
+                {
+                    ParkingCars.Add(car);
+                }
             }
         }
 
@@ -766,23 +794,27 @@ namespace SolroNex.Shared
         /// </summary>
         private void SendDeletedCars()
         {
-            lock (deleteCarItems)
+            foreach (bool parked in new bool[] { false, true })
             {
-                foreach (bool parked in new bool[] { false, true })
+                List<DeleteCarItem> items;
+                lock (deleteCarItems)
                 {
-                    List<DeleteCarItem> items = deleteCarItems.FindAll(x => x.parkedCar == parked);
-                    if (items.Count > 0)
+                    items = deleteCarItems.FindAll(x => x.parkedCar == parked);
+                }
+                if (items.Count > 0)
+                {
+                    string ids = string.Join(";", items.ConvertAll(x => x.car.databaseID.ToString()));
+                    ApplyInfo(CallChanged("DeleteCars", "carIDs", ids, "parked", parked.ToString()));
+                    if (parked)
                     {
-                        string ids = string.Join(";", items.ConvertAll(x => x.car.databaseID.ToString()));
-                        ApplyInfo(CallChanged("DeleteCars", "carIDs", ids, "parked", parked.ToString()));
-                        if (parked)
-                        {
-                            knownParkedIndex = Info.ParkingCarsChangedIndex;
-                        }
-                        else
-                        {
-                            knownFoundIndex = Info.FoundCarsChangedIndex;
-                        }
+                        knownParkedIndex = Info.ParkingCarsChangedIndex;
+                    }
+                    else
+                    {
+                        knownFoundIndex = Info.FoundCarsChangedIndex;
+                    }
+                    lock (deleteCarItems)
+                    {
                         deleteCarItems.RemoveAll(x => items.Contains(x));
                     }
                 }

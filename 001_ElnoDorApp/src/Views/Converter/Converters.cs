@@ -16,11 +16,8 @@ namespace ElnoDor.App.Views.Converter
     /// <summary>
     /// A label that names the phone number shows only when there is one.
     /// </summary>
-    public class CallLabelNullToBoolConverter : IValueConverter
+    public class CallLabelNullToBoolConverter : CallButtonNullToBoolConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value != null;
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 
     /// <summary>

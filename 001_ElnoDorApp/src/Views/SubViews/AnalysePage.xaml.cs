@@ -151,8 +151,8 @@ public partial class AnalysePage : ContentPage
                 "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<soap:Body>" +
                 "<CombineFilterWithCar xmlns=\"http://tempuri.org/\">" +
-                "<username>" + System.Security.SecurityElement.Escape(username) + "</username>" +
-                "<password>" + System.Security.SecurityElement.Escape(password) + "</password>" +
+                "<username>" + username + "</username>" +
+                "<password>" + password + "</password>" +
                 "<FilterItemString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(filterItem.ToSaveString())) + "</FilterItemString>" +
                 "<CarString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(car.CarBufferString)) + "</CarString>" +
                 "</CombineFilterWithCar>" +
@@ -205,8 +205,8 @@ public partial class AnalysePage : ContentPage
                 "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<soap:Body>" +
                 "<GetAllCarsFromFilter xmlns=\"http://tempuri.org/\">" +
-                "<username>" + System.Security.SecurityElement.Escape(username) + "</username>" +
-                "<password>" + System.Security.SecurityElement.Escape(password) + "</password>" +
+                "<username>" + username + "</username>" +
+                "<password>" + password + "</password>" +
                 "<carToCompareString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(car.CarBufferString)) + "</carToCompareString>" +
                 "<carfilter>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(f.ToSaveString())) + "</carfilter>" +
                 "</GetAllCarsFromFilter>" +
