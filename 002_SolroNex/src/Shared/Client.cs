@@ -82,9 +82,8 @@ namespace SolroNex.Shared
         // Milliseconds between two reads of the background reader.
         private const int ReadInterval = 1000;
 
-        private static Calculator calculator;
-        private static bool calculatorFailed;
-        private static readonly object calculatorLock = new object();
+        // The postal code tables are read once, on first use.
+        private static readonly Lazy<Calculator> calculator = new Lazy<Calculator>(() => new Calculator());
         private readonly object sync = new object();
         // Held by a change to the account and by each round of the background reader.
         private readonly SemaphoreSlim changes = new SemaphoreSlim(1, 1);
@@ -496,25 +495,7 @@ namespace SolroNex.Shared
             {
                 return;
             }
-            lock (calculatorLock)
-            {
-                if (calculator == null && !calculatorFailed)
-                {
-                    try
-                    {
-                        calculator = new Calculator();
-                    }
-                    catch (Exception ex)
-                    {
-                        calculatorFailed = true;
-                        WriteLog("Client.UpdateCarParameter()", ex.Message);
-                    }
-                }
-            }
-            if (calculator != null)
-            {
-                car.EntfernungZumVerkaufer = calculator.CalculateDistance(data.LandAbkürzung, data.Plz, car.land, car.plz);
-            }
+            car.EntfernungZumVerkaufer = calculator.Value.CalculateDistance(data.LandAbkürzung, data.Plz, car.land, car.plz);
         }
 
         private void ReadCarsThread()
