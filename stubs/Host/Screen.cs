@@ -19,7 +19,7 @@ public class Screen
         var page = host.CurrentPage;
         var sb = new StringBuilder();
         sb.AppendLine($"== {page?.Title} ({page?.GetType().Name})");
-        var tools = page?.ToolbarItems.Select(t => ToolText(t)).ToList();
+        var tools = page?.ToolbarItems.Select(t => ToolText(t) + Off(t)).ToList();
         if (tools?.Count > 0) sb.AppendLine("toolbar: " + string.Join(", ", tools));
         if (page != null) Walk(page, sb, "");
         lock (host.Dialogs)
@@ -28,6 +28,9 @@ public class Screen
     });
 
     static string ToolText(ToolbarItem t) => t.Text is { Length: > 0 } ? t.Text : (t.IconImageSource as FileImageSource)?.File;
+
+    // A disabled toolbar item or button is marked; a tap on it does nothing.
+    static string Off(object e) => e is ToolbarItem { IsEnabled: false } or Button { IsEnabled: false } or ImageButton { IsEnabled: false } ? " (disabled)" : "";
 
     static string Name(Element e) => string.IsNullOrEmpty(e.StyleId) ? "" : $"[{e.StyleId}] ";
 
@@ -67,7 +70,7 @@ public class Screen
         if (e is VisualElement { IsVisible: false }) return;
         var line = Describe(e);
         if (e is Label or TextCell && line != null) texts.Add(line.Substring(line.IndexOf(':') + 2));
-        else if (e.StyleId != null && e is View) texts.Add($"[{e.StyleId}]" + (e is Switch or CheckBox ? line[line.IndexOf(':')..] : ""));
+        else if (e.StyleId != null && e is View) texts.Add($"[{e.StyleId}]" + (e is Switch or CheckBox ? line[line.IndexOf(':')..] : "") + Off(e));
         else if (line != null) texts.Add(line);
         foreach (var child in Children(e)) Collect(child, texts);
     }
@@ -75,8 +78,8 @@ public class Screen
     static string Describe(Element e) => e switch
     {
         Label l => "label: " + (l.FormattedText?.ToString() ?? l.Text),
-        Button b => "button: " + b.Text,
-        ImageButton ib => "imagebutton: " + (ib.Source as FileImageSource)?.File,
+        Button b => "button: " + b.Text + Off(b),
+        ImageButton ib => "imagebutton: " + (ib.Source as FileImageSource)?.File + Off(ib),
         Entry en => $"entry: {en.Text}" + (string.IsNullOrEmpty(en.Placeholder) ? "" : $" ({en.Placeholder})"),
         Editor ed => "editor: " + ed.Text,
         SearchBar s => "search: " + s.Text,
@@ -212,7 +215,7 @@ public class Screen
     {
         var page = host.CurrentPage;
         var tool = page.ToolbarItems.FirstOrDefault(t => t.StyleId == what || ToolText(t) == what);
-        if (tool != null) return Do(() => ((IMenuItemController)tool).Activate());
+        if (tool != null) return Off(tool) != "" ? what + " is disabled" : Do(() => ((IMenuItemController)tool).Activate());
         // "tap <row> <control>" or "tap <list> <row> <control>" taps a control in a list row
         var w = what.Split(' ', 3);
         Element list = null;
@@ -237,6 +240,7 @@ public class Screen
 
     static string Touch(Element e)
     {
+        if (Off(e) != "") return (e.StyleId ?? Text(e)) + " is disabled";
         switch (e)
         {
             case Button b: ((IButtonController)b).SendClicked(); return null;

@@ -241,7 +241,13 @@ namespace ElnoDor.Server
                     return string.Join("\n", lines);
                 case "ParkCar":
                     long carID = long.Parse(p["carID"]);
-                    a.ParkedCars.AddRange(a.FoundCars.FindAll(x => CarID(x) == carID));
+                    List<string> parked = a.FoundCars.FindAll(x => CarID(x) == carID);
+                    if (parked.Count == 0)
+                    {
+                        // A comparable car (AnalysePage) is not among the found cars: the feed holds it.
+                        parked = File.ReadAllLines(FeedFile).Where(x => ParseCar(x)?.databaseID == carID).Take(1).ToList();
+                    }
+                    a.ParkedCars.AddRange(parked);
                     a.FoundCars.RemoveAll(x => CarID(x) == carID);
                     a.FoundCarsChangedIndex++;
                     a.ParkingCarsChangedIndex++;
@@ -346,6 +352,7 @@ namespace ElnoDor.Server
             info.SearchRunning = a.LicenceRuns;
             info.CountCarsReached = a.FoundCars.Count >= a.MaxCars;
             info.ContactDataRemoved = a.ContactDataRemoved;
+            info.PaymentPending = a.PaymentPending;
             info.BetaTester = a.BetaTester;
             info.CanConnectIfExpired = a.CanConnectIfExpired;
             info.CanMakeChanges = true;

@@ -36,6 +36,7 @@ namespace ElnoDor.Server
         public bool BetaTester;
         public bool Gesperrt;
         public bool ContactDataRemoved;
+        public bool PaymentPending;
         public bool CanConnectIfExpired = true;
         // Base64 licence commands as KonfigurationManager reads them.
         public string Konfiguration = "";

@@ -218,14 +218,14 @@ public class ClientTests
     {
         Client expired = TestServer.LoggedIn("expired@test.de");
         Client full = TestServer.LoggedIn("full@test.de");
-        int stopped = 0;
-        expired.SearchStopped += (s, e) => Interlocked.Increment(ref stopped);
-        full.SearchStopped += (s, e) => Interlocked.Increment(ref stopped);
+        bool expiredStopped = false, fullStopped = false;
+        expired.SearchStopped += (s, e) => expiredStopped = true;
+        full.SearchStopped += (s, e) => fullStopped = true;
         expired.StartReceiveCars();
         full.StartReceiveCars();
 
         TestServer.AppendToFeed(TestServer.CarLine("Opel", "Astra", 9000));
-        Assert.True(TestServer.WaitFor(() => stopped == 2));
+        Assert.True(TestServer.WaitFor(() => expiredStopped && fullStopped));
         Assert.True(full.CarsCountLimitReached);
         Thread.Sleep(1500);
         Assert.Empty(expired.FoundCars);

@@ -26,13 +26,17 @@ public static class Phones
         details["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem { Status = SolroNex.Shared.StatusItem.Inaktiv }) };
         details["FoundCars"] = new[] { TestServer.CarLine("Mercedes", "C 200", 21000, plz: "10115").Replace("]]", "|:||:|1]]"), TestServer.CarLine("Opel", "Corsa", 4000) };
         details["ParkedCars"] = new[] { TestServer.CarLine("BMW", "320", 12000), TestServer.CarLine("Audi", "A3", 9000) };
+        var analyse = Account("analyse@job.de", DateTime.Now.AddYears(1));
+        analyse["BetaTester"] = true;
+        analyse["Filters"] = details["Filters"];
+        analyse["FoundCars"] = details["FoundCars"];
         var sort = Account("sort@job.de", DateTime.Now.AddYears(1));
         sort["Filters"] = details["Filters"];
         sort["FoundCars"] = new[] { TestServer.CarLine("Kia", "Rio", 9000), TestServer.CarLine("Fiat", "Panda", 3000) };
         var expired = Account("expired@job.de", DateTime.Now.AddDays(-5));
         expired["FoundCars"] = new[] { TestServer.CarLine("Ford", "Focus", 7000) };
         expired["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem()) };
-        File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(new { Accounts = paid.Append(expired).Append(details).Append(sort) }));
+        File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(new { Accounts = paid.Append(expired).Append(details).Append(analyse).Append(sort) }));
         SearchServer s = new SearchServer(SearchServer.FreePort(), folder);
         s.Start();
         return s;

@@ -94,7 +94,8 @@ public class JobTests
     public void Job08_OpenListing_ExpiredAccountIsSentToTheLicencePage()
     {
         using Phone phone = Phones.LoggedIn("expired@job.de", opens: "#1: Ford Focus");
-        Phones.Do(phone, "tap 1 ButtonSource");
+        Phones.See(phone, "dialog: Die Suche wurde angehalten! | Bitte verlängern Sie Ihre Lizenz.");
+        Phones.Do(phone, "answer OK", "tap 1 ButtonSource");
         Phones.See(phone, "(LizenzPage)");
         Assert.DoesNotContain(phone.Host.Requests, r => r.StartsWith("browser"));
     }
@@ -212,6 +213,9 @@ public class JobTests
         using Phone phone = Phones.Start(language: "en");
         Phones.Do(phone, "wait Username", "tap ButtonLogin");
         Phones.See(phone, "dialog: Login | Please enter your login details!");
+        Phones.Do(phone, "answer OK", "type UsernameEntry login@job.de", "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait (SuchfilterPage)", "tap fc_add");
+        Phones.See(phone, "toolbar: Save");
+        Phones.See(phone, "label: Maker");
     }
 
     [Fact]
@@ -230,15 +234,20 @@ public class JobTests
     [Fact]
     public void Job09_10_VehicleDetails_AndItsComparableCars()
     {
-        using Phone phone = Phones.LoggedIn("details@job.de", opens: "#1: Mercedes C 200");
+        using Phone phone = Phones.LoggedIn("analyse@job.de", opens: "#1: Mercedes C 200");
         Phones.Do(phone, "select 1");
         Phones.See(phone, "[LabelModell] label: Mercedes C 200");
         Phones.See(phone, "[LabelPreis] label: 21.000 €");
         Phones.Do(phone, "tap PhonesListview 1 49 40123456");
-        Phones.See(phone, "dial: 49 40123456");
+        Phones.See(phone, "dial: 4940123456");
         File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("Mercedes", "C 200", 19500) });
         Phones.Do(phone, "tap ButtonVergleichbareAbzeigen");
         Phones.See(phone, "(AnalysePage)");
+        Phones.See(phone, "#1: Mercedes C 200 | 19.500 €");
+        Phones.Do(phone, "tap 1 ButtonPark", "back", "tap fc_parken");
+        Phones.See(phone, "Ergebnisse (1)");
+        Phones.Do(phone, "go ParkplatzPage");
+        Phones.See(phone, "Parkplatz (2)");
         Phones.See(phone, "#1: Mercedes C 200 | 19.500 €");
     }
 
@@ -255,6 +264,9 @@ public class JobTests
         Phones.Do(phone, "tap 1 ButtonDelete", "answer Ja");
         Phones.See(phone, "Parkplatz (1)");
         Assert.DoesNotContain("Audi A3", phone.Screen.Render());
+        Phones.Do(phone, "tap FahrzeugListview 1");
+        Phones.See(phone, "fc_parken (disabled)");
+        Assert.Equal("fc_parken is disabled", phone.Command("tap fc_parken"));
     }
 
     [Fact]

@@ -33,6 +33,7 @@ namespace ElnoDor.App.Views
             App.client.SearchStopped += (sender, args) => ClientSearchStopped();
             App.client.CarDeleted += (sender, e) => UpdateTitle();
             App.client.FoundCarsReloaded += (sender, e) => UpdateTitle();
+            App.client.CarParked += (sender, e) => UpdateTitle();
             UpdateTitle();
 
             timerScroll = new System.Timers.Timer();

@@ -158,7 +158,7 @@ public partial class ParkplatzPage : ContentPage
 			if (car is null)
 				return;
 			// Only a real photo opens the carousel; the placeholder or an empty URL falls through
-			// to the detail page with ShowParking on.
+			// to the detail page, without parking, as the row's selection does.
 			if (!car.ErstesBildUrl.Equals(Car.keinBildVorlage) && !car.ErstesBildUrl.Equals(""))
 			{
 				await Navigation.PushAsync(new ImageCarouselWithThumbnailPage(car, false));
@@ -166,7 +166,7 @@ public partial class ParkplatzPage : ContentPage
 			}
 
 			CachedFahrzeugPage.BindingContext = car;
-			CachedFahrzeugPage.ShowParking = true;
+			CachedFahrzeugPage.ShowParking = false;
 			await Navigation.PushAsync(CachedFahrzeugPage);
 		}
 		catch (Exception ex)

@@ -90,7 +90,6 @@ namespace SolroNex.Shared
         private bool disposed;
         private bool useHttps = true;
         private string lastInfoText = "";
-        private bool searchStoppedRaised;
         private long knownFilterIndex;
         private long knownFoundIndex;
         private long knownParkedIndex;
@@ -196,7 +195,6 @@ namespace SolroNex.Shared
                             lock (sync)
                             {
                                 disposed = false;
-                                searchStoppedRaised = false;
                                 loaded = true;
                             }
                         }
@@ -250,7 +248,7 @@ namespace SolroNex.Shared
                 catch (Exception ex)
                 {
                     WriteLog("Client.RegisterAsync()", ex.Message);
-                    return EnumRegResult.Unknown;
+                    throw;
                 }
             });
         }
@@ -556,8 +554,8 @@ namespace SolroNex.Shared
         }
 
         /// <summary>
-        /// Reloads each list whose change index moved, reports a stopped search once, then adds
-        /// the new found cars.
+        /// Reloads each list whose change index moved, reports a stopped search on each round,
+        /// then adds the new found cars.
         /// </summary>
         private void ReadChanges()
         {
@@ -580,15 +578,7 @@ namespace SolroNex.Shared
             CarsCountLimitReached = Info.CountCarsReached;
             if (!Info.SearchRunning || CarsCountLimitReached)
             {
-                if (!searchStoppedRaised)
-                {
-                    searchStoppedRaised = true;
-                    SearchStopped?.Invoke(this, EventArgs.Empty);
-                }
-            }
-            else
-            {
-                searchStoppedRaised = false;
+                SearchStopped?.Invoke(this, EventArgs.Empty);
             }
 
             List<Car> cars = ReadCars(CallChanged("GetNewCars"));

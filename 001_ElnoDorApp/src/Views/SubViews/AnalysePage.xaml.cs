@@ -127,7 +127,15 @@ public partial class AnalysePage : ContentPage
 
     private async void ButtonPark_Clicked(object sender, EventArgs e)
     {
-        
+        try
+        {
+            // CommandParameter is the row's Car.
+            await App.client.ParkCarAsync((Car)((ImageButton)sender).CommandParameter);
+        }
+        catch (Exception ex)
+        {
+            App.AddLog("AnalysePage.ButtonPark_Clicked()", ex.Message);
+        }
     }
 
     private async void OnSort_Clicked(object sender, EventArgs e)
@@ -151,8 +159,8 @@ public partial class AnalysePage : ContentPage
                 "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<soap:Body>" +
                 "<CombineFilterWithCar xmlns=\"http://tempuri.org/\">" +
-                "<username>" + username + "</username>" +
-                "<password>" + password + "</password>" +
+                "<username>" + System.Security.SecurityElement.Escape(username) + "</username>" +
+                "<password>" + System.Security.SecurityElement.Escape(password) + "</password>" +
                 "<FilterItemString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(filterItem.ToSaveString())) + "</FilterItemString>" +
                 "<CarString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(car.CarBufferString)) + "</CarString>" +
                 "</CombineFilterWithCar>" +
@@ -205,8 +213,8 @@ public partial class AnalysePage : ContentPage
                 "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<soap:Body>" +
                 "<GetAllCarsFromFilter xmlns=\"http://tempuri.org/\">" +
-                "<username>" + username + "</username>" +
-                "<password>" + password + "</password>" +
+                "<username>" + System.Security.SecurityElement.Escape(username) + "</username>" +
+                "<password>" + System.Security.SecurityElement.Escape(password) + "</password>" +
                 "<carToCompareString>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(car.CarBufferString)) + "</carToCompareString>" +
                 "<carfilter>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(f.ToSaveString())) + "</carfilter>" +
                 "</GetAllCarsFromFilter>" +

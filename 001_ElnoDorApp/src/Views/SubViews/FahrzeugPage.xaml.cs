@@ -185,9 +185,9 @@ public partial class FahrzeugPage : ContentPage
     {
         try
         {
-            // The number comes from the button's CommandParameter; a null parameter throws here
-            // and is only logged.
-            Services.PhoneDialer.CallPhone(((Button)sender).CommandParameter.ToString());
+            // The number comes from the button's CommandParameter, the TelefonItem, dialled as its
+            // call string; a null parameter throws here and is only logged.
+            Services.PhoneDialer.CallPhone(((TelefonItem)((Button)sender).CommandParameter).ToCallString());
         }
         catch (Exception ex)
         {
