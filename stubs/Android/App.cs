@@ -41,17 +41,16 @@ namespace Android.App
         public static Context Context { get; } = new Context();
     }
 
-    public enum NotificationImportance { None = 0, Low = 2, Default = 3, High = 4 }
+    public enum NotificationImportance { Default = 3 }
 
     [Flags]
     public enum PendingIntentFlags { OneShot = 0x40000000, UpdateCurrent = 0x8000000, Mutable = 0x2000000 }
 
     public class NotificationChannel
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; }
         public string Id { get; }
         public string Name { get; }
-        public NotificationImportance Importance { get; }
         public string Description { get; set; }
     }
 
@@ -116,12 +115,10 @@ namespace Microsoft.Maui
     {
         protected MauiApplication(IntPtr handle, JniHandleOwnership ownership) { }
 
-        public MauiApp MauiApp { get; private set; }
-
         protected abstract MauiApp CreateMauiApp();
 
         /// <summary>What Android's OnCreate does for MAUI: builds the app.</summary>
-        public MauiApp PerformCreate() => MauiApp = CreateMauiApp();
+        public MauiApp PerformCreate() => CreateMauiApp();
     }
 
     /// <summary>MAUI's Android activity: the host drives its lifecycle.</summary>

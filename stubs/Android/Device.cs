@@ -17,7 +17,7 @@ namespace Android
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
 }
 
 namespace Android.Util
@@ -30,13 +30,13 @@ namespace Android.Util
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Lollipop = 21, O = 26, UpsideDownCake = 34 }
+    public enum BuildVersionCodes { Lollipop = 21, UpsideDownCake = 34 }
 
     public static class Build
     {
         public static class VERSION
         {
-            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.UpsideDownCake;
+            public static BuildVersionCodes SdkInt { get; } = BuildVersionCodes.UpsideDownCake;
         }
     }
 }
@@ -60,7 +60,7 @@ namespace Android.Content
     {
         public const string NotificationService = "notification";
 
-        public string PackageName { get; set; } = "com.elnodor.app";
+        public string PackageName { get; } = "com.elnodor.app";
 
         public PM.PackageManager PackageManager { get; } = new PM.PackageManager();
 
@@ -77,7 +77,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum LaunchMode { SingleTask = 2 }
 
     [Flags]
     public enum ConfigChanges { Orientation = 0x80, ScreenLayout = 0x100, UiMode = 0x200, ScreenSize = 0x400, SmallestScreenSize = 0x800, Density = 0x1000 }
@@ -96,7 +96,7 @@ namespace Android.Content.PM
 
 namespace Android.Media
 {
-    public enum RingtoneType { Ringtone = 1, Notification = 2 }
+    public enum RingtoneType { Notification = 2 }
 
     public class MediaPlayer
     {

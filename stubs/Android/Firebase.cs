@@ -41,7 +41,7 @@ namespace Firebase.Messaging
 
     public class RemoteMessage
     {
-        public RemoteMessage(string title, string body) { notification = body == null ? null : new Notification { Title = title, Body = body }; }
+        public RemoteMessage(string body) { notification = body == null ? null : new Notification { Body = body }; }
 
         readonly Notification notification;
 
@@ -49,7 +49,6 @@ namespace Firebase.Messaging
 
         public class Notification
         {
-            public string Title { get; set; }
             public string Body { get; set; }
         }
     }

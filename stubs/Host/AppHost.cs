@@ -16,7 +16,6 @@ public class AppHost
     static AppHost() => DispatcherProvider.SetCurrent(Ui);
 
     public Device Device { get; }
-    public MauiApp MauiApp { get; private set; }
     public Window Window { get; private set; }
     public IMauiContext Context { get; private set; }
     /// <summary>Dialogs waiting for an answer, oldest first.</summary>
@@ -24,19 +23,19 @@ public class AppHost
     /// <summary>Everything the app asked of the device, in order.</summary>
     public ConcurrentQueue<string> Requests { get; } = new();
 
+    /// <summary>The device is installed first, as Android's is there before the app's classes.</summary>
     public AppHost(string dataFolder)
     {
         Device = new Device(dataFolder, Report);
+        Device.Install();
     }
 
     public void Report(string request) => Requests.Enqueue(request);
 
-    /// <summary>Builds the app, installs the device, opens the window (on the UI thread).</summary>
+    /// <summary>Builds the app, opens the window (on the UI thread).</summary>
     public void Open(Func<MauiApp> build) => Ui.Invoke(() =>
     {
-        MauiApp = build();
-        Device.Install();
-        Context = new MauiContext(new Services(MauiApp.Services, this));
+        Context = new MauiContext(new Services(build().Services, this));
         var app = Context.Services.GetRequiredService<IApplication>();
         Window = (Window)app.CreateWindow(new ActivationState(Context));
         Window.Handler = new Handler(Context);
@@ -54,7 +53,6 @@ public class AppHost
         if (modal?.Count > 0) return modal[^1];
         var page = Window?.Page;
         if (page is Shell shell) return shell.CurrentPage ?? shell;
-        if (page is NavigationPage nav) return nav.CurrentPage;
         return page;
     });
 

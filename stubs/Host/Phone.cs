@@ -27,8 +27,8 @@ public class Phone : IDisposable
         AppHost.Ui.Invoke(() => System.Globalization.CultureInfo.CurrentUICulture = System.Globalization.CultureInfo.CurrentCulture = culture);
         Environment.SetEnvironmentVariable("ELNODOR_SERVER", server);
         Environment.SetEnvironmentVariable("ELNODOR_ANALYSE_URL", $"http://{server}/FenvoNixClientService.asmx");
-        NewProcess();
         var phone = new Phone(new AppHost(dataFolder));
+        NewProcess();
         Android.DeviceLog.Recorded += phone.Host.Report;
         phone.Host.Open(() => new MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer).PerformCreate());
         AppHost.Ui.Invoke(() =>
@@ -41,11 +41,13 @@ public class Phone : IDisposable
         return phone;
     }
 
-    /// <summary>A new start is a new process on Android: no message subscriptions are left and no
-    /// string table is loaded.</summary>
+    /// <summary>A new start is a new process on Android: no message subscriptions are left, no
+    /// string table is loaded and the dealer PC's data file lies in the new app data folder.</summary>
     static void NewProcess()
     {
         const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
+        typeof(SolroNex.Shared.MobileDealerClient).GetField("connectDataFile", flags)
+            .SetValue(null, Path.Combine(Microsoft.Maui.Storage.FileSystem.Current.AppDataDirectory, "MobileDealerClient.txt"));
         var subscriptions = typeof(MessagingCenter).GetField("subscriptions", flags).GetValue(null);
         lock (subscriptions) ((System.Collections.IList)subscriptions).Clear();
         SolroNex.Shared.Language.Strings.RawItems.Clear();
@@ -86,7 +88,7 @@ public class Phone : IDisposable
     {
         var service = new MyFirebaseMessagingService();
         if (token != null) service.OnNewToken(token);
-        else service.OnMessageReceived(new Firebase.Messaging.RemoteMessage("FenvoNix", message));
+        else service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(message));
     }
 
     /// <summary>One console command: the phone's own (pause, resume, scan, push), else the

@@ -69,7 +69,7 @@ public class Screen
     {
         if (e is VisualElement { IsVisible: false }) return;
         var line = Describe(e);
-        if (e is Label or TextCell && line != null) texts.Add(line.Substring(line.IndexOf(':') + 2));
+        if (e is Label && line != null) texts.Add(line.Substring(line.IndexOf(':') + 2));
         else if (e.StyleId != null && e is View) texts.Add($"[{e.StyleId}]" + (e is Switch or CheckBox ? line[line.IndexOf(':')..] : "") + Off(e));
         else if (line != null) texts.Add(line);
         foreach (var child in Children(e)) Collect(child, texts);
@@ -81,15 +81,10 @@ public class Screen
         Button b => "button: " + b.Text + Off(b),
         ImageButton ib => "imagebutton: " + (ib.Source as FileImageSource)?.File + Off(ib),
         Entry en => $"entry: {en.Text}" + (string.IsNullOrEmpty(en.Placeholder) ? "" : $" ({en.Placeholder})"),
-        Editor ed => "editor: " + ed.Text,
-        SearchBar s => "search: " + s.Text,
         Switch s => "switch: " + (s.IsToggled ? "on" : "off"),
         CheckBox c => "checkbox: " + (c.IsChecked ? "[x]" : "[ ]"),
         Picker p => $"picker: {p.SelectedItem} ({p.Title}; {p.ItemsSource?.Count ?? p.Items.Count} items)",
-        DatePicker d => "date: " + d.Date?.ToString("d"),
         ActivityIndicator a => a.IsRunning ? "busy" : null,
-        ProgressBar p => $"progress: {p.Progress:P0}",
-        TextCell t => "text: " + t.Text + (t.Detail != null ? " | " + t.Detail : ""),
         CarouselView or CollectionView or ListView => $"list: {Items(e).Count} rows",
         Image i when i.StyleId != null => "image: " + (i.Source as FileImageSource)?.File,
         _ => null,
@@ -109,9 +104,7 @@ public class Screen
         {
             if (!made.TryGetValue(item, out var row))
             {
-                var t = template is DataTemplateSelector sel ? sel.SelectTemplate(item, list) : template;
-                row = (Element)t?.CreateContent() ?? new Label { Text = item?.ToString() };
-                if (row is View && t == null) ((Label)row).Text = item?.ToString();
+                row = (Element)template?.CreateContent() ?? new Label { Text = item?.ToString() };
                 row.Parent = list;
                 row.BindingContext = item;
                 made[item] = row;

@@ -32,7 +32,6 @@ public class UiThread : SynchronizationContext, IDispatcher, IDispatcherProvider
 
     public bool Dispatch(Action action)
     {
-        if (queue.IsAddingCompleted) return false;
         Interlocked.Increment(ref busy);
         queue.Add(action);
         return true;
@@ -69,8 +68,6 @@ public class UiThread : SynchronizationContext, IDispatcher, IDispatcherProvider
 
     /// <summary>True while nothing is queued or running.</summary>
     public bool Idle => Volatile.Read(ref busy) == 0;
-
-    public void Stop() => queue.CompleteAdding();
 
     class UiTimer : IDispatcherTimer
     {

@@ -10,7 +10,7 @@ namespace Plugin.InAppBilling
 {
     public enum ItemType { InAppPurchase }
 
-    public enum PurchaseState { Unknown, Purchased, PaymentPending }
+    public enum PurchaseState { Purchased = 1, PaymentPending = 2 }
 
     public class InAppBillingProduct
     {

@@ -1,7 +1,6 @@
 // Part of the search server replacement (see Program.cs): the HTTP/SOAP side, the operations and
-// the feed watcher. Tests start it in-process: new SearchServer(SearchServer.FreePort(), folder).
+// the feed watcher. Tests start it in-process: new SearchServer(port, folder).
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security;
 using System.Text;
@@ -35,15 +34,6 @@ namespace ElnoDor.Server
             Directory.CreateDirectory(folder);
             DataFile = Path.Combine(folder, "server.json");
             FeedFile = feedFile ?? Path.Combine(folder, "feed.txt");
-        }
-
-        public static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         public void Start()

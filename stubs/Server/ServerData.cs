@@ -31,8 +31,9 @@ namespace ElnoDor.Server
         // The licence runs while PayTo lies ahead.
         public DateTime PayTo;
         public ClientTyp LicenseType = ClientTyp.Gold;
-        public int MaxCars = 1000;
-        public int MaxFilters = 20;
+        // Gold access as the licence page describes it: 60 search filters, 150 vehicles stored.
+        public int MaxCars = 150;
+        public int MaxFilters = 60;
         public bool BetaTester;
         public bool Gesperrt;
         public bool ContactDataRemoved;

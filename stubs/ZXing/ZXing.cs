@@ -9,7 +9,7 @@ using Microsoft.Maui.Hosting;
 namespace ZXing.Net.Maui
 {
     [Flags]
-    public enum BarcodeFormats { None = 0, All = ~0 }
+    public enum BarcodeFormats { All = ~0 }
 
     public class BarcodeReaderOptions
     {

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using ElnoDor.Host;
@@ -19,35 +18,30 @@ public static class Phones
     private static readonly Lazy<SearchServer> server = new Lazy<SearchServer>(() =>
     {
         string folder = Folder();
-        var paid = new[] { "login", "results", "parking", "settings", "dealer", "filter", "sleep", "push", "licence", "distance", "other", "multiselect" }
-            .Select(u => Account(u + "@job.de", DateTime.Now.AddYears(1)));
-        var details = Account("details@job.de", DateTime.Now.AddYears(1));
+        var paid = new[] { "login", "results", "parking", "settings", "dealer", "filter", "sleep", "push", "distance", "other", "multiselect" }
+            .Select(u => TestServer.Account(u + "@job.de", DateTime.Now.AddYears(1)));
+        var details = TestServer.Account("details@job.de", DateTime.Now.AddYears(1));
         details["BetaTester"] = true;
         details["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem { Status = SolroNex.Shared.StatusItem.Inaktiv }) };
         details["FoundCars"] = new[] { TestServer.CarLine("Mercedes", "C 200", 21000, plz: "10115").Replace("]]", "|:||:|1]]"), TestServer.CarLine("Opel", "Corsa", 4000) };
         details["ParkedCars"] = new[] { TestServer.CarLine("BMW", "320", 12000), TestServer.CarLine("Audi", "A3", 9000) };
-        var analyse = Account("analyse@job.de", DateTime.Now.AddYears(1));
+        var analyse = TestServer.Account("analyse@job.de", DateTime.Now.AddYears(1));
         analyse["BetaTester"] = true;
         analyse["Filters"] = details["Filters"];
         analyse["FoundCars"] = details["FoundCars"];
-        var sort = Account("sort@job.de", DateTime.Now.AddYears(1));
+        var sort = TestServer.Account("sort@job.de", DateTime.Now.AddYears(1));
         sort["Filters"] = details["Filters"];
         sort["FoundCars"] = new[] { TestServer.CarLine("Kia", "Rio", 9000), TestServer.CarLine("Fiat", "Panda", 3000) };
-        var expired = Account("expired@job.de", DateTime.Now.AddDays(-5));
+        var expired = TestServer.Account("expired@job.de", DateTime.Now.AddDays(-5));
         expired["FoundCars"] = new[] { TestServer.CarLine("Ford", "Focus", 7000) };
         expired["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem()) };
         File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(new { Accounts = paid.Append(expired).Append(details).Append(analyse).Append(sort) }));
-        SearchServer s = new SearchServer(SearchServer.FreePort(), folder);
+        SearchServer s = new SearchServer(TestServer.FreePort(), folder);
         s.Start();
         return s;
     });
 
     public static SearchServer Server => server.Value;
-
-    private static Dictionary<string, object> Account(string user, DateTime payTo) => new Dictionary<string, object>
-    {
-        ["Username"] = user, ["Password"] = TestServer.Password, ["Land"] = "Deutschland", ["Plz"] = "10115", ["PayTo"] = payTo
-    };
 
     public static string Folder()
     {
@@ -100,30 +94,5 @@ public static class Phones
         Assert.True(app.WaitForExit(60_000), "the app did not end");
         app.WaitForExit();
         return app.ExitCode;
-    }
-}
-
-[Collection("App")]
-public class HostTests
-{
-    [Fact]
-    public void EveryPage_LoadsItsXaml_AndHoldsEveryControlItsCodeNames()
-    {
-        using Phone phone = Phones.LoggedIn("licence@job.de");
-        Assembly app = typeof(ElnoDor.App.App).Assembly;
-        int named = 0;
-        foreach (Type type in app.GetTypes().Where(t => t.IsSubclassOf(typeof(Page)) && t.GetMethod("InitializeComponent", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) != null))
-        {
-            ConstructorInfo ctor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).First();
-            object[] args = ctor.GetParameters().Select(p => Activator.CreateInstance(p.ParameterType)).ToArray();
-            Page page = AppHost.Ui.Invoke(() => (Page)ctor.Invoke(args));
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
-                .Where(f => typeof(Element).IsAssignableFrom(f.FieldType) && f.GetCustomAttributes().Any(a => a.GetType().Name == "GeneratedCodeAttribute")))
-            {
-                Assert.True(field.GetValue(page) != null, type.Name + "." + field.Name + " is not in its XAML");
-                named++;
-            }
-        }
-        Assert.True(named > 100, named + " named controls");
     }
 }

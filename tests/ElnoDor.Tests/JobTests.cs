@@ -7,7 +7,8 @@ using ElnoDor.Server;
 
 namespace ElnoDor.Tests;
 
-/// <summary>One test a job of DESIGN.md's list, typed into the console as a user would.</summary>
+/// <summary>One test a job of the app (start, login, filters, results, parking lot, licence, ...),
+/// typed into the host's console as a user would.</summary>
 [Collection("App")]
 public class JobTests
 {
@@ -309,7 +310,7 @@ public class JobTests
     {
         string folder = Phones.Folder();
         File.WriteAllText(Path.Combine(folder, "server.json"), "{\"Accounts\":[{\"Username\":\"removed@job.de\",\"Password\":\"" + TestServer.Password + "\",\"PayTo\":\"2100-01-01T00:00:00\"}]}");
-        SearchServer server = new SearchServer(SearchServer.FreePort(), folder);
+        SearchServer server = new SearchServer(TestServer.FreePort(), folder);
         server.Start();
         StringBuilder screen = new StringBuilder();
         using Process app = Phones.Run(server.Port, Phones.Folder(), screen, "wait Benutzername", "type UsernameEntry removed@job.de",

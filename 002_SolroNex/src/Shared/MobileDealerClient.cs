@@ -14,7 +14,7 @@ namespace SolroNex.Shared
 
         private Thread trConnect;
         private TcpClient tcpClient;
-        private static string connectDataFile => System.IO.Path.Combine(Microsoft.Maui.Storage.FileSystem.Current.AppDataDirectory, "MobileDealerClient.txt");
+        private static string connectDataFile = System.IO.Path.Combine(Microsoft.Maui.Storage.FileSystem.Current.AppDataDirectory, "MobileDealerClient.txt");
 
         private string host = "";
         private int port = 65007;      
