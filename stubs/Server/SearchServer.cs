@@ -226,8 +226,12 @@ namespace ElnoDor.Server
                         return "";
                     }
                     List<string> lines = a.FoundCars.FindAll(x => device.NewCars.Contains(CarID(x)));
-                    device.NewCars.Clear();
-                    Save();
+                    // Asked every second by each app: the data file is written only when there was news.
+                    if (device.NewCars.Count > 0)
+                    {
+                        device.NewCars.Clear();
+                        Save();
+                    }
                     return string.Join("\n", lines);
                 case "ParkCar":
                     long carID = long.Parse(p["carID"]);
