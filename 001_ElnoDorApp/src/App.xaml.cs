@@ -18,7 +18,7 @@ namespace ElnoDor.App
             InitializeComponent();
             AppDomain.CurrentDomain.UnhandledException += (sender, error) =>
             {
-                AddLog("App()", error.ToString());
+                AddLog("App()", error.ExceptionObject.ToString());
             };
 
             // Converters are added in code before AppShell is built, so XAML lookups of these keys

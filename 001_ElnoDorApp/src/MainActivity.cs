@@ -17,9 +17,10 @@ public class MainActivity : MauiAppCompatActivity
 
         try
         {
-            // Runs on every start and replaces the previous player. If Create throws, the old
-            // player stays in place.
-            mediaPlayer = MediaPlayer.Create(this, Resource.Raw.alert);
+            // Runs on every start, but the player is created only once and kept for later starts.
+            // If Create throws, there is no player yet and the next start tries again.
+            if (mediaPlayer == null)
+                mediaPlayer = MediaPlayer.Create(this, Resource.Raw.alert);
         }
         catch (Exception)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Text.RegularExpressions;
 
     /// <summary>
     /// ExpandableObjectConverter lets a property grid show the flags as an expandable node, not one
@@ -211,8 +212,9 @@ using System.ComponentModel;
         /// </summary>
         private bool myABS;
         /// <summary>
-        /// Lazy flag. On the first read with FulltextSearchEquipments on, "abs" anywhere in the
-        /// text, even inside another word, sets it true. The result is then cached.
+        /// Lazy flag. On the first read with FulltextSearchEquipments on, "abs" as a word of its own
+        /// in the text (not inside a word such as "Abstandstempomat") sets it true. The result is
+        /// then cached.
         /// </summary>
         public bool ABS
         {
@@ -227,7 +229,7 @@ using System.ComponentModel;
                         // The search can only turn the flag on, never clear a true value.
                         if (!myABS)
                         {
-                            if (mySearchInString.IndexOf("abs", StringComparison.OrdinalIgnoreCase) > -1)
+                            if (Regex.IsMatch(mySearchInString, @"\babs\b", RegexOptions.IgnoreCase))
                                 myABS = true;
                         }
                         // Marked as searched even when nothing matched, so the string is scanned

@@ -1,6 +1,7 @@
 // Stand-ins for what Android gives MAUI Essentials: preferences kept in a file in the app's data
-// folder, the file system, device and app info, and the device's browser, dialler, vibration and
-// display, which report what the app asked of them.
+// folder, secure storage (the Android Keystore's part) in a file of its own there, the file
+// system, device and app info, and the device's browser, dialler, vibration and display, which
+// report what the app asked of them.
 using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
@@ -11,11 +12,11 @@ using Microsoft.Maui.Storage;
 
 namespace ElnoDor.Host;
 
-public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser,
+public class Device : IPreferences, ISecureStorage, IFileSystem, IDeviceInfo, IAppInfo, IBrowser,
     IPhoneDialer, IVibration, IDeviceDisplay, Microsoft.Maui.Controls.Internals.IFontNamedSizeService
 {
-    readonly string folder, prefsFile;
-    readonly Dictionary<string, string> prefs;
+    readonly string folder, prefsFile, secureFile;
+    readonly Dictionary<string, string> prefs, secure;
     readonly Action<string> report;
 
     public Device(string folder, Action<string> report)
@@ -27,12 +28,17 @@ public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser
         prefs = File.Exists(prefsFile)
             ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefsFile))
             : new();
+        secureFile = Path.Combine(folder, "securestorage.json");
+        secure = File.Exists(secureFile)
+            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(secureFile))
+            : new();
     }
 
     /// <summary>Installs this device as the Essentials services (their setters are internal).</summary>
     public void Install()
     {
         Set(typeof(Preferences), "SetDefault");
+        Set(typeof(SecureStorage), "SetDefault");
         Set(typeof(FileSystem), "SetCurrent");
         Set(typeof(DeviceInfo), "SetCurrent");
         Set(typeof(AppInfo), "SetCurrent");
@@ -89,6 +95,30 @@ public class Device : IPreferences, IFileSystem, IDeviceInfo, IAppInfo, IBrowser
     }
 
     void Save() => File.WriteAllText(prefsFile, JsonSerializer.Serialize(prefs));
+
+    // SecureStorage
+    public Task<string> GetAsync(string key)
+    {
+        lock (secure) return Task.FromResult(secure.GetValueOrDefault(key));
+    }
+
+    public Task SetAsync(string key, string value)
+    {
+        lock (secure) { secure[key] = value; SaveSecure(); }
+        return Task.CompletedTask;
+    }
+
+    public bool Remove(string key)
+    {
+        lock (secure) { bool removed = secure.Remove(key); SaveSecure(); return removed; }
+    }
+
+    public void RemoveAll()
+    {
+        lock (secure) { secure.Clear(); SaveSecure(); }
+    }
+
+    void SaveSecure() => File.WriteAllText(secureFile, JsonSerializer.Serialize(secure));
 
     // FileSystem
     public string CacheDirectory => Path.Combine(folder, "cache");

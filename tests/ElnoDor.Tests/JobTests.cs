@@ -19,6 +19,8 @@ public class JobTests
     {
         string folder = Phones.Folder();
         Phones.LoggedIn("login@job.de", folder: folder).Quit();
+        // The password is kept in secure storage, not in the plain preferences.
+        Assert.DoesNotContain(TestServer.Password, File.ReadAllText(Path.Combine(folder, "preferences.json")));
 
         using Phone again = Phones.Start(folder);
         Phones.See(again, "(SuchfilterPage)");
@@ -149,7 +151,7 @@ public class JobTests
         using Phone phone = Phones.Start();
         Phones.Do(phone, "wait Benutzername", "tap Registrieren", "wait Passwort wiederholen",
             "type VornameEntry Erika", "type NameEntry Muster", "type StrasseEntry Hauptstr. 1", "type EntryPlz 10115",
-            "type EntryOrt Berlin", "pick PikerLand Deutschland", "type EmailEntry neu@job.de", "type PhoneEntry 0301234",
+            "type EntryOrt Berlin", "pick PikerLand Deutschland", "type EmailEntry neu@job.info", "type PhoneEntry 0301234",
             "type PasswordEntry kurz", "type PasswordEntryRepeat kurz", "tap Registrieren");
         Phones.See(phone, "Passwort muss mindestens 6 zeichen haben");
         Phones.Do(phone, "answer OK", "type PasswordEntry geheim1", "type PasswordEntryRepeat geheim1", "tap Registrieren");
@@ -217,6 +219,8 @@ public class JobTests
         Phones.Do(phone, "answer OK", "type UsernameEntry login@job.de", "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait (SuchfilterPage)", "tap fc_add");
         Phones.See(phone, "toolbar: Save");
         Phones.See(phone, "label: Maker");
+        Phones.Do(phone, "pick PikerFahrzeug Motorcycles");
+        Phones.See(phone, "[PikerHersteller] picker:  (; 5 items)");
     }
 
     [Fact]
@@ -224,12 +228,17 @@ public class JobTests
     {
         using Phone phone = Phones.LoggedIn("multiselect@job.de");
         Phones.Do(phone, "tap fc_add", "type EntryFiltername BMW Kombi", "tap CategoryLabel", "wait Limousine",
-            "tap 4 Limousine", "tap 3 Kombi", "tap ButtonOk", "pick PikerHersteller BMW", "tap ModellLabel", "wait X3", "tap 2 3er", "tap ButtonOk");
+            "tap 4 Limousine", "tap 3 Kombi", "tap ButtonOk", "pick PikerHersteller BMW", "tap ModellLabel", "wait X3", "tap 2 3er", "tap 4 X3", "tap ButtonOk");
         Phones.See(phone, "[CategoryLabel] label: Kombi, Limousine");
-        Phones.See(phone, "[ModellLabel] label: 3er");
+        Phones.See(phone, "[ModellLabel] label: 3er, X3");
+        // Opened again, the entry shows every saved model; one typed in other letters is not
+        // kept a second time.
+        Phones.Do(phone, "tap ModellLabel");
+        Phones.See(phone, "[EntryText] entry: 3er, X3, ");
+        Phones.Do(phone, "type EntryText 3er, x3", "tap ButtonOk");
         Phones.Do(phone, "tap Speichern");
         Phones.See(phone, "BMW Kombi");
-        Phones.See(phone, "Kombi, Limousine, BMW | 3er");
+        Phones.See(phone, "Kombi, Limousine, BMW | 3er, X3 |");
     }
 
     [Fact]

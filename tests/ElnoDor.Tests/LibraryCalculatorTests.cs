@@ -26,6 +26,7 @@ public class LibraryCalculatorTests
     {
         Assert.Equal(5, calc.CalculateDistance("D", "80331", "D", "80331"));
         Assert.Equal(-1, calc.CalculateDistance("D", "80331", "AT", "1010"));
+        Assert.Equal(-1, calc.CalculateDistance("BE", "1000", "AT", "1000"));
         Assert.Equal(-1, calc.CalculateDistance("D", "80331", "D", "99999"));
         Assert.Equal(-1, calc.CalculateDistance("CH", "8001", "CH", "800"));
         Assert.Equal(-1, calc.CalculateDistance("F", "75001", "F", "69001"));

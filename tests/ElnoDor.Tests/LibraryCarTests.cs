@@ -73,4 +73,11 @@ public class LibraryCarTests
         Assert.Equal((false, 0), (car.preisAktualisiert, car.AlterPreis));
         Assert.Equal(("kurz", -1, ""), (car.beschreibung, car.FilterID, car.modellEindeutig));
     }
+
+    [Fact]
+    public void FullTextAbsIsAWordOfItsOwn()
+    {
+        Assert.False(new BooleanBesonderheiten("Abstandstempomat, Sitzheizung", "Gepflegt", "Golf").ABS);
+        Assert.True(new BooleanBesonderheiten("Sitzheizung", "ABS, Klima", "Golf").ABS);
+    }
 }

@@ -66,11 +66,13 @@ public class LibraryResourceManagerTests
 
         Assert.Contains("SUV / Geländewagen", ResourceManager.Kategorien("Pkw"));
         Assert.DoesNotContain("Reisebus", ResourceManager.Kategorien("Pkw"));
-        Assert.Contains("Reisebus", ResourceManager.Kategorien("unbekannt"));
+        // An unknown type gets every group's entries, each file read once.
+        Assert.Single(ResourceManager.Kategorien("unbekannt"), "Reisebus");
 
         Assert.Contains("Volkswagen", ResourceManager.Hersteller("Pkw"));
-        Assert.Contains("Böckmann", ResourceManager.Hersteller(Converter.FahrzeugString(EnumVehicleMainType.Anhänger)));
-        Assert.Contains("Scania", ResourceManager.Hersteller(Converter.FahrzeugString(EnumVehicleMainType.LkwÜber7_5t)));
+        // The makers are keyed by the type's enum name, as FilterItemPage asks for them.
+        Assert.Equal(new[] { "MAN", "Mercedes-Benz", "Scania", "Volvo" }, ResourceManager.Hersteller(EnumVehicleMainType.LkwÜber7_5t.ToString()));
+        Assert.Single(ResourceManager.Hersteller("unbekannt"), "Böckmann");
 
         Assert.Equal(new[] { "Golf", "Passat", "Polo", "Tiguan" }, ResourceManager.Modelle("Pkw", "Volkswagen"));
         Assert.Contains("Pferdeanhänger", ResourceManager.Modelle("Anhänger", "Böckmann"));

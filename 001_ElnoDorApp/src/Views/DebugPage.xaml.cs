@@ -24,8 +24,8 @@ public partial class DebugPage : ContentPage
         timerCheckState = new Timer();
         timerCheckState.Interval = 500;
         timerCheckState.Start();
-        // The timer is started before the handler is attached; it keeps firing every 500 ms for as
-        // long as the process runs, since nothing here stops it.
+        // The timer is started before the handler is attached; it fires every 500 ms while the
+        // page is shown, and OnDisappearing stops it.
         timerCheckState.Elapsed += TimerCheckState_Elapsed;
 
         SwichAutoServerSelect.IsToggled = App.client.AutoSetHost;
@@ -40,6 +40,13 @@ public partial class DebugPage : ContentPage
         // the page is hidden.
         SwichAutoServerSelect.IsToggled = App.client.AutoSetHost;
         LabelCurrentHost.Text = App.client.CurrentHost;
+        timerCheckState.Start();
+    }
+
+    protected override void OnDisappearing()
+    {
+        base.OnDisappearing();
+        timerCheckState.Stop();
     }
 
     void TimerCheckState_Elapsed(object sender, ElapsedEventArgs e)
@@ -55,7 +62,7 @@ public partial class DebugPage : ContentPage
     private void OnLogOutClicked(object sender, EventArgs e)
     {
         Preferences.Remove("username");
-        Preferences.Remove("password");
+        SecureStorage.Default.Remove("password");
         App.client.Logout();
         // Ends the whole process rather than navigating, so sign-out also closes the app.
         Environment.Exit(0);

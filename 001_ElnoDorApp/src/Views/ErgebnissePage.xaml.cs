@@ -92,12 +92,12 @@ namespace ElnoDor.App.Views
         }
         private void HandleSpanCount()
         {
-            var width = DeviceDisplay.MainDisplayInfo.Width;
-            var height = DeviceDisplay.MainDisplayInfo.Height;
+            var width = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
+            var height = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
 
-            // This measures the whole display in raw device units, not the size the page was
-            // given. Two columns appear only in landscape when the display is wider than 700. This
-            // runs from OnSizeAllocated and OnAppearing, so a rotation relays out the grid.
+            // This measures the whole display in device-independent units, not the size the page
+            // was given. Two columns appear only in landscape when the display is wider than 700.
+            // This runs from OnSizeAllocated and OnAppearing, so a rotation relays out the grid.
             if(width > height && width > 700)
             {
                 ((GridItemsLayout)FahrzeugListview.ItemsLayout).Span = 2;
@@ -178,7 +178,7 @@ namespace ElnoDor.App.Views
                         if (App.SettingNeueFahrzeugeOben)
                             FahrzeugListview.ScrollTo(0, -1, ScrollToPosition.Start, animatedScroll);
                         else
-                            FahrzeugListview.ScrollTo(App.client.FoundCars.Count, -1, ScrollToPosition.End, animatedScroll);
+                            FahrzeugListview.ScrollTo(App.client.FoundCars.Count - 1, -1, ScrollToPosition.End, animatedScroll);
                     }
                 });
             }

@@ -22,7 +22,7 @@ public partial class LoadingPage : ContentPage
         base.OnNavigatedTo(args);
         
         string username = Preferences.Get("username", null);
-        string password = Preferences.Get("password", null);
+        string password = await SecureStorage.Default.GetAsync("password");
         string DeviceID = Preferences.Get("DeviceID", null);
 
         // A saved ID wins over the client's current one; on first start the client's ID is stored

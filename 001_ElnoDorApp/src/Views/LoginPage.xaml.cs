@@ -80,7 +80,7 @@ public partial class LoginPage : ContentPage
 
     private void Client_LoggedInSuccessfully(object? sender, EventArgs e)
     {
-        MainThread.BeginInvokeOnMainThread(() =>
+        MainThread.BeginInvokeOnMainThread(async () =>
         {
             // Handlers are detached only on success, so after a failed attempt the page stays
             // subscribed for the next try.
@@ -88,9 +88,11 @@ public partial class LoginPage : ContentPage
             App.client.LoggedInSuccessfully -= Client_LoggedInSuccessfully;
             Indicator.IsRunning = false;
 
-            // The stored values come from the client, not from the entries.
+            // The stored values come from the client, not from the entries; the password goes to
+            // secure storage, and a plain one left by an older version is removed.
             Preferences.Set("username", App.client.Username);
-            Preferences.Set("password", App.client.Password);
+            Preferences.Remove("password");
+            await SecureStorage.Default.SetAsync("password", App.client.Password);
 
             MessagingCenter.Send<object>(this, "UserLoggedIn");
         });

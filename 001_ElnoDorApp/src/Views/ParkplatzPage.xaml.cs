@@ -53,8 +53,8 @@ public partial class ParkplatzPage : ContentPage
 	private void HandleSpanCount()
 	{
 		var mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
-		var screenWidth = mainDisplayInfo.Width;
-		var screenHeight = mainDisplayInfo.Height;
+		var screenWidth = mainDisplayInfo.Width / mainDisplayInfo.Density;
+		var screenHeight = mainDisplayInfo.Height / mainDisplayInfo.Density;
 
 		// Überprüfe, ob das Gerät ein großes Gerät ist und im Querformat verwendet wird
 		if (screenWidth > screenHeight && screenWidth > 700) // Beispiel: 700 Dips als Schwellenwert setzen

@@ -22,18 +22,18 @@ public partial class RegistrierenPage : ContentPage
 	/// </summary>
 	private async void OnRegistrierenClicked(object sender, EventArgs e)
 	{
-		// Only null is rejected here, so a field holding an empty string passes these checks.
-		if (NameEntry.Text == null || VornameEntry.Text == null)
+		// A field left empty or cleared again (null or "") fails these checks.
+		if (string.IsNullOrEmpty(NameEntry.Text) || string.IsNullOrEmpty(VornameEntry.Text))
 		{
 			await DisplayAlert(Strings.TranslateWordFromDE("Registrieren"), Strings.TranslateWordFromDE("Bitte Vorname / Name eingeben!"), "OK");
 			return;
 		}
-		if (EntryPlz.Text == null || EntryOrt.Text == null || PikerLand.SelectedItem == null || StrasseEntry.Text == null)
+		if (string.IsNullOrEmpty(EntryPlz.Text) || string.IsNullOrEmpty(EntryOrt.Text) || PikerLand.SelectedItem == null || string.IsNullOrEmpty(StrasseEntry.Text))
 		{
 			await DisplayAlert(Strings.TranslateWordFromDE("Registrieren"), Strings.TranslateWordFromDE("Bitte Strasse / Plz / Ort / Land eingeben!"), "OK");
 			return;
 		}
-        if (PhoneEntry.Text == null)
+        if (string.IsNullOrEmpty(PhoneEntry.Text))
         {
             await DisplayAlert(Strings.TranslateWordFromDE("Registrieren"), Strings.TranslateWordFromDE("Bitte Ihre Telefonnummer eingeben!"), "OK");
             return;
@@ -120,7 +120,7 @@ public partial class RegistrierenPage : ContentPage
             MailAddress emailAddress = new MailAddress(email);
 
             // Create a regular expression object
-            Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
 
             // Match email with regular expression
             Match match = regex.Match(email);

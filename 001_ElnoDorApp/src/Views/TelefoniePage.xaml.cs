@@ -6,13 +6,15 @@ namespace ElnoDor.App.Views;
 
 public partial class TelefoniePage : ContentPage
 {
+    IDispatcherTimer myTimer;
+
 	public TelefoniePage()
 	{
 		InitializeComponent();
 
         // Created on the application dispatcher, so Tick runs on the UI thread and may set the
-        // labels directly.
-        IDispatcherTimer myTimer = Application.Current.Dispatcher.CreateTimer();
+        // labels directly. It runs while the page is shown.
+        myTimer = Application.Current.Dispatcher.CreateTimer();
         myTimer.Interval = TimeSpan.FromSeconds(1);
         myTimer.Tick += (s, e) => DoSomething();
         myTimer.Start();
@@ -21,6 +23,18 @@ public partial class TelefoniePage : ContentPage
         try { Permissions.RequestAsync<Permissions.Phone>(); } catch (Exception) { }
 
 
+    }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        myTimer.Start();
+    }
+
+    protected override void OnDisappearing()
+    {
+        base.OnDisappearing();
+        myTimer.Stop();
     }
 
     private void DoSomething()

@@ -33,21 +33,25 @@ namespace SolroNex.DistanceCalculator
             // the rest of b stays zero and the table parsed from it is cut short.
             myStream.Read(b, 0, b.Length);
             myCountries.Add(new CountryZipItems(b));
+            myStream.Dispose();
 
             myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("ElnoDor.Shared.Resources.CH.dat");
             b = new byte[myStream.Length];
             myStream.Read(b, 0, b.Length);
             myCountries.Add(new CountryZipItems(b));
+            myStream.Dispose();
 
             myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("ElnoDor.Shared.Resources.BE.dat");
             b = new byte[myStream.Length];
             myStream.Read(b, 0, b.Length);
             myCountries.Add(new CountryZipItems(b));
+            myStream.Dispose();
 
             myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("ElnoDor.Shared.Resources.AT.dat");
             b = new byte[myStream.Length];
             myStream.Read(b, 0, b.Length);
             myCountries.Add(new CountryZipItems(b));
+            myStream.Dispose();
         }
 
         /// <summary>
@@ -65,17 +69,17 @@ namespace SolroNex.DistanceCalculator
         }
 
         /// <summary>
-        /// Returns whole km, 5 for identical postal codes, and -1 when the countries differ, a
-        /// table or postal code is missing, or anything throws.
+        /// Returns whole km, 5 for identical postal codes in one country, and -1 when the countries
+        /// differ, a table or postal code is missing, or anything throws.
         /// </summary>
         public int CalculateDistance(string sourceCountryCode, string sourceZipCode, string destCountryCode, string destZipCode)
         {
             try
             {
 
-                // Identical postal codes return 5 km before the countries are compared, so "12345"
-                // in DE against "12345" in AT also returns 5.
-                if (sourceZipCode == destZipCode)
+                // Identical postal codes in the same country return 5 km; "12345" in DE against
+                // "12345" in AT goes on to the country check and returns -1.
+                if (sourceZipCode == destZipCode && sourceCountryCode == destCountryCode)
                 {
                     return 5;
                 }
@@ -134,19 +138,19 @@ namespace SolroNex.DistanceCalculator
         }
 
         /// <summary>
-        /// Arc cosine built from Atan: acos(x) = π/2 − atan(x/√(1−x²)). ±1 is handled on its own to
-        /// avoid dividing by zero, and |x| &gt; 1 gives NaN, which makes Convert.ToInt32 throw, so
-        /// the caller returns -1.
+        /// Arc cosine built from Atan: acos(x) = π/2 − atan(x/√(1−x²)). ±1 and beyond, which
+        /// rounding gives for points that are (nearly) the same, are handled on their own, so
+        /// there is no division by zero and no root of a negative number.
         /// </summary>
         private double acos(double rad)
         {
-            if (Math.Abs(rad) != 1)
+            if (Math.Abs(rad) < 1)
             {
                 return (pi / 2.0) - Math.Atan(rad / (Math.Sqrt(1.0 - rad * rad)));
             }
             else
             {
-                if (rad == -1)
+                if (rad <= -1)
                     return pi;
                 else
                     return 0;

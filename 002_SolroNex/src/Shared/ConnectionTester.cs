@@ -77,7 +77,7 @@ namespace SolroNex.Shared
             try
             {
 
-                System.Net.Sockets.TcpClient myTcpClient = new System.Net.Sockets.TcpClient(ipVersion);
+                using System.Net.Sockets.TcpClient myTcpClient = new System.Net.Sockets.TcpClient(ipVersion);
                 myTcpClient.ReceiveTimeout = 5000; // Timeout in millisec.
                 myTcpClient.SendTimeout = 5000;
 

@@ -22,7 +22,8 @@ namespace SolroNex.Shared
 
         bool Disposed = false;
 
-        string filePath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+        // A folder of the loader's own, so the cleanup below sees only its own img_ files.
+        string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ImageLoader");
 
         List<ImageLoadItem> itemsToLoad = new List<ImageLoadItem>();
         List<ImageLoadItem> itemsLoading = new List<ImageLoadItem>();
@@ -32,6 +33,7 @@ namespace SolroNex.Shared
         public ImageLoader(Client client)
         {
             this.client = client;
+            Directory.CreateDirectory(filePath);
 
             Thread t = new Thread(new ParameterizedThreadStart(ThreadStarter));
             t.Start();
@@ -274,6 +276,7 @@ namespace SolroNex.Shared
         public void Dispose()
         {
             this.Disposed = true;
+            timerClean.Dispose();
         }
     }
 }

@@ -60,7 +60,12 @@ namespace SolroNex.Shared
             this.port = port;
 
             SaveConnectData();                
-            StartNewConnectiuon();
+            // One connection thread a client: a second call closes the running connection, and
+            // that thread's reconnect uses the new host and port.
+            if (trConnect == null)
+                StartNewConnectiuon();
+            else if (tcpClient != null)
+                tcpClient.Close();
         }
 
         private void StartNewConnectiuon()
@@ -121,7 +126,8 @@ namespace SolroNex.Shared
                 if (!disposed)
                 {
                     Thread.Sleep(1000);
-                    StartNewConnectiuon();          
+                    if (!disposed)
+                        StartNewConnectiuon();          
                 }
             }            
         }

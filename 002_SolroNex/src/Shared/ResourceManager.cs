@@ -63,8 +63,6 @@ namespace SolroNex.Shared
             {
                 kategorien = new List<Entry>();
 
-                kategorien.AddRange( LoadEntrysWithGroup("fahrzeug_kategorien.txt") );
-
                 Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElnoDor.Shared.Resources.fahrzeug_kategorien.txt");
                 StreamReader sr = new StreamReader(stream, Encoding.UTF7);
 
@@ -113,8 +111,6 @@ namespace SolroNex.Shared
             if (hersteller == null)
             {
                 hersteller = new List<Entry>();
-
-                hersteller.AddRange(LoadEntrysWithGroup("fahrzeug_hersteller.txt"));
 
                 Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ElnoDor.Shared.Resources.fahrzeug_hersteller.txt");
                 StreamReader sr = new StreamReader(stream, Encoding.UTF7);

@@ -43,7 +43,7 @@ namespace SolroNex.Droid
                     );
 
                 // GetNotification() is null for data-only messages; the exception that follows is
-                // swallowed, so such pushes show nothing.
+                // logged, and such pushes show nothing.
                 var messageBody = message.GetNotification().Body;
 
                 var notificationBuilder = new NotificationCompat.Builder(this, "default") // Use NotificationCompat.Builder
@@ -68,9 +68,9 @@ namespace SolroNex.Droid
                 // than add another.
                 notificationManager.Notify(100, notificationBuilder.Build());
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ElnoDor.App.App.AddLog("MyFirebaseMessagingService.SendNotification()", ex.ToString());
             }
         }
 

@@ -347,9 +347,9 @@ public partial class FilterItemPage : ContentPage
     {
         if(PikerFahrzeug.SelectedItem!=null)
         {
-            // The picker item's ToString is passed to ResourceManager.Hersteller as the key, the
+            // The picked type's enum name is passed to ResourceManager.Hersteller as the key, the
             // same way SetValuesToControls passes filterEdit.fahrzeug.ToString().
-            string mainType = PikerFahrzeug.SelectedItem.ToString();
+            string mainType = ((EnumVehicleMainTypeTranslator)PikerFahrzeug.SelectedItem).Value.ToString();
             PikerHersteller.ItemsSource = ResourceManager.Hersteller(mainType);
         }
     }

@@ -163,9 +163,10 @@ namespace ElnoDor.App.Views.SubViews
 
             LoadVorlageList();
 
-            // For free-text filters, saved values that are not in the template are added at the
-            // top as ticked items, so the user can still see and untick them. This runs after
-            // LoadVorlageList, so these extra items are not counted in the list height.
+            // For free-text filters, saved values that are in the template are ticked, and those
+            // that are not are added at the top as ticked items, so the user can still see and
+            // untick them; then the entry shows them all. This runs after LoadVorlageList, so
+            // these extra items are not counted in the list height.
             if (useManuell)//ungelistete Daten der Suchen dem Filter dem Selction hinzufügen und auswählen
             {
                 // The foreach casts each entry to string, which holds because useManuell is only
@@ -178,6 +179,7 @@ namespace ElnoDor.App.Views.SubViews
                         if (use.Equals(select.Value))
                         {
                             contains = true;
+                            select.IsSelected = true;
                             break;
                         }
                     }
@@ -213,9 +215,9 @@ namespace ElnoDor.App.Views.SubViews
 
         private void LoadVorlageList()
         {
-            // This is set below 330 from XAML, but the HeightRequest set below is what sizes the
+            // The cap of 330 from XAML is lifted, so the HeightRequest set below is what sizes the
             // list.
-            CollectionViewHersteller.MaximumHeightRequest = 100.0;
+            CollectionViewHersteller.MaximumHeightRequest = double.PositiveInfinity;
             foreach (var v in VorlageList)
             {
                 SelectionItem si = new SelectionItem();
@@ -262,23 +264,26 @@ namespace ElnoDor.App.Views.SubViews
 
         /// <summary>
         /// Writes every ticked item's Text into the entry as "a, b, " with a trailing separator.
-        /// This only covers listed items; free words are appended by the caller.
+        /// This only covers listed items; free words are appended by the caller. The text is set
+        /// once, so its TextChanged sees all the ticked items.
         /// </summary>
         private void FillManuallTexfield()
         {
-            EntryText.Text = "";
+            string text = "";
             foreach (var selectionItem in SelectionItems)
             {
                 if (selectionItem.IsSelected)
                 {
-                    EntryText.Text += selectionItem.Text + ", ";
+                    text += selectionItem.Text + ", ";
                 }
             }
+            EntryText.Text = text;
         }
 
         /// <summary>
         /// Returns the comma-separated parts of Text, trimmed, that match neither a VorlageList
-        /// entry nor an item's Value exactly (case-sensitive), so they can be kept as free text.
+        /// entry exactly (case-sensitive) nor an item's Value ignoring case, as the entry ticks
+        /// items, so they can be kept as free text.
         /// Empty parts, e.g. from a trailing ", ", are dropped. The (string) cast assumes
         /// VorlageList holds only strings, which the constructor gives only for Modell,
         /// VolltextSuchen and VolltextBlockieren, the cases where useManuell is set.
@@ -303,7 +308,7 @@ namespace ElnoDor.App.Views.SubViews
                     }
                     foreach (SelectionItem si in SelectionItems)
                     {
-                        if (si.Value.ToString().Equals(sm))
+                        if (si.Value.ToString().Equals(sm, StringComparison.OrdinalIgnoreCase))
                         {
                             contains = true;
                             break;

@@ -122,6 +122,7 @@ namespace SolroNex.Shared.Language
                         RawItemsDE.Add(item);
                     }
                 }
+                stringReader.Dispose();
 
                 // A missing resource is reported as null here, which falls back to English.
                 try
@@ -138,7 +139,8 @@ namespace SolroNex.Shared.Language
                 }
 
                 // The stream is opened a second time because the probe above only checks for
-                // existence. The probe stream is not read.
+                // existence. The probe stream is not read, only disposed.
+                stream?.Dispose();
                 stream = assembly.GetManifestResourceStream("ElnoDor.Shared.Language." + culture + ".strings");
                 stringReader = new StreamReader(stream, Encoding.UTF7);
 
@@ -429,7 +431,7 @@ namespace SolroNex.Shared.Language
                     }
                 }
 
-                // Only the last reader and stream are disposed here.
+                // The culture's reader and stream are disposed here.
                 stringReader.Dispose();
                 stream.Dispose();
 
