@@ -25,14 +25,14 @@ public class Device : IPreferences, ISecureStorage, IFileSystem, IDeviceInfo, IA
         this.report = report;
         Directory.CreateDirectory(Path.Combine(folder, "cache"));
         prefsFile = Path.Combine(folder, "preferences.json");
-        prefs = File.Exists(prefsFile)
-            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefsFile))
-            : new();
+        prefs = Read(prefsFile);
         secureFile = Path.Combine(folder, "securestorage.json");
-        secure = File.Exists(secureFile)
-            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(secureFile))
-            : new();
+        secure = Read(secureFile);
     }
+
+    static Dictionary<string, string> Read(string file) => File.Exists(file)
+        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file))
+        : new();
 
     /// <summary>Installs this device as the Essentials services (their setters are internal).</summary>
     public void Install()
@@ -94,7 +94,9 @@ public class Device : IPreferences, ISecureStorage, IFileSystem, IDeviceInfo, IA
         }
     }
 
-    void Save() => File.WriteAllText(prefsFile, JsonSerializer.Serialize(prefs));
+    void Save() => Save(prefsFile, prefs);
+
+    static void Save(string file, Dictionary<string, string> values) => File.WriteAllText(file, JsonSerializer.Serialize(values));
 
     // SecureStorage
     public Task<string> GetAsync(string key)
@@ -104,21 +106,20 @@ public class Device : IPreferences, ISecureStorage, IFileSystem, IDeviceInfo, IA
 
     public Task SetAsync(string key, string value)
     {
-        lock (secure) { secure[key] = value; SaveSecure(); }
+        lock (secure) { secure[key] = value; Save(secureFile, secure); }
         return Task.CompletedTask;
     }
 
     public bool Remove(string key)
     {
-        lock (secure) { bool removed = secure.Remove(key); SaveSecure(); return removed; }
+        lock (secure) { bool removed = secure.Remove(key); Save(secureFile, secure); return removed; }
     }
 
     public void RemoveAll()
     {
-        lock (secure) { secure.Clear(); SaveSecure(); }
+        lock (secure) { secure.Clear(); Save(secureFile, secure); }
     }
 
-    void SaveSecure() => File.WriteAllText(secureFile, JsonSerializer.Serialize(secure));
 
     // FileSystem
     public string CacheDirectory => Path.Combine(folder, "cache");
