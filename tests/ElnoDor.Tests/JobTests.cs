@@ -142,7 +142,15 @@ public class JobTests
         }
         using Phone again = Phones.Start(folder);
         Assert.True(pc.Server.Poll(10_000_000, SelectMode.SelectRead), "the saved dealer PC is not dialled again at start");
+        // The dealer PC drops the line, and another PC is coupled before the app dials it again:
+        // the first PC is not dialled again.
+        using TcpListener pc2 = new TcpListener(IPAddress.Loopback, 0);
+        pc2.Start();
+        Phones.Do(again, "wait (SuchfilterPage)", "go TelefoniePage", "tap Verbinden");
         pc.AcceptTcpClient().Dispose();
+        Phones.Do(again, "scan " + Base64("CallServerInfo\t127.0.0.1:" + ((IPEndPoint)pc2.LocalEndpoint).Port));
+        pc2.AcceptTcpClient().Dispose();
+        Assert.False(pc.Server.Poll(3_000_000, SelectMode.SelectRead), "the replaced dealer PC is dialled again");
     }
 
     [Fact]
@@ -152,7 +160,9 @@ public class JobTests
         Phones.Do(phone, "wait Benutzername", "tap Registrieren", "wait Passwort wiederholen",
             "type VornameEntry Erika", "type NameEntry Muster", "type StrasseEntry Hauptstr. 1", "type EntryPlz 10115",
             "type EntryOrt Berlin", "pick PikerLand Deutschland", "type EmailEntry neu@job.info", "type PhoneEntry 0301234",
-            "type PasswordEntry kurz", "type PasswordEntryRepeat kurz", "tap Registrieren");
+            "type PasswordEntry kurz", "type PasswordEntryRepeat kurz", "type NameEntry", "tap Registrieren");
+        Phones.See(phone, "Bitte Vorname / Name eingeben!");
+        Phones.Do(phone, "answer OK", "type NameEntry Muster", "tap Registrieren");
         Phones.See(phone, "Passwort muss mindestens 6 zeichen haben");
         Phones.Do(phone, "answer OK", "type PasswordEntry geheim1", "type PasswordEntryRepeat geheim1", "tap Registrieren");
         Phones.See(phone, "Sie haben sich erfolgreich registriert!");

@@ -60,11 +60,11 @@ public partial class SuchfilterPage : ContentPage
 
 	void HandleSpanCount()
 	{
-		var mainDisplayInfoWidth = DeviceDisplay.MainDisplayInfo.Width;
-		var mainDisplayInfoHeight = DeviceDisplay.MainDisplayInfo.Height;
+		var mainDisplayInfoWidth = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
+		var mainDisplayInfoHeight = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
 
-		// Two columns only in landscape wider than 700 pixels; e.g. 1080x2400 gives one column,
-		// 2400x1080 gives two.
+		// Two columns only in landscape wider than 700 device-independent units; e.g. a phone of
+		// 2400x1080 pixels at density 2.75 (873x393) gives two, at density 3.5 (686x309) one.
 		if (mainDisplayInfoWidth > mainDisplayInfoHeight && mainDisplayInfoWidth > 700)
 		{
 			((GridItemsLayout)SuchfilterListview.ItemsLayout).Span = 2;
