@@ -32,7 +32,7 @@ public class MainActivity : MauiAppCompatActivity
         base.OnResume();
         // Clears any notifications shown while the app was in the background, once the user is
         // back in the app.
-        CancelNotificationChannel();
+        CancelAllNotifications();
         // Restarts the car feed only if it is stopped and the client has finished loading, so no
         // second receiver is started.
         if(App.client.ReceiveCarsRunning==false)
@@ -52,7 +52,7 @@ public class MainActivity : MauiAppCompatActivity
         App.AddLog("MainActivity.OnPause()", "");
     }
 
-    public static void CancelNotificationChannel()
+    public static void CancelAllNotifications()
     {
         try
         {
@@ -62,7 +62,7 @@ public class MainActivity : MauiAppCompatActivity
         }
         catch (Exception ex)
         {
-            App.AddLog("MainActivity.CancelNotificationChannel()", ex.ToString());
+            App.AddLog("MainActivity.CancelAllNotifications()", ex.ToString());
         }
     }
 

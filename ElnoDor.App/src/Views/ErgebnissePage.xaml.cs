@@ -237,8 +237,7 @@ namespace ElnoDor.App.Views
             if (e.CurrentSelection == null || e.CurrentSelection.Count == 0)
                 return;
 
-            var CurrentSelectionFirst = e.CurrentSelection.FirstOrDefault();
-            Car? c = CurrentSelectionFirst as Car;
+            Car? c = e.CurrentSelection.FirstOrDefault() as Car;
             CachedFahrzeugPage.BindingContext = c;
             CachedFahrzeugPage.ShowParking = true;
 

@@ -29,7 +29,7 @@ public partial class LoadingPage : ContentPage
         // so later starts reuse it.
         if (DeviceID != null)
         {
-            App.client.deviceID = DeviceID.ToString();
+            App.client.deviceID = DeviceID;
         }
         else
         {
@@ -40,7 +40,7 @@ public partial class LoadingPage : ContentPage
         // Both values must be stored; with only one present the user is sent to log in instead.
         if(username != null && password != null)
         {
-            App.client.Login(username.ToString(), password.ToString());
+            App.client.Login(username, password);
         }else
         {
             MessagingCenter.Send<object>(this, "UserMustLoggin");

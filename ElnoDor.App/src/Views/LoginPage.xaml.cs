@@ -22,8 +22,8 @@ public partial class LoginPage : ContentPage
         MessagingCenter.Subscribe<object>(this, "LoginAfterRegister", (sender) =>
         {
             RegistrierenPage page = (RegistrierenPage)sender;
-            UsernameEntry.Text = page.Username?.ToString().Trim();
-            PasswordEntry.Text = page.Password?.ToString().Trim();
+            UsernameEntry.Text = page.Username?.Trim();
+            PasswordEntry.Text = page.Password?.Trim();
 
             // Reuses the button handler so registration goes through the same empty-field check
             // and indicator start.

@@ -6,7 +6,7 @@ namespace ElnoDor.App.Views;
 
 public partial class TelefoniePage : ContentPage
 {
-    IDispatcherTimer myTimer;
+    IDispatcherTimer statusTimer;
 
 	public TelefoniePage()
 	{
@@ -14,10 +14,10 @@ public partial class TelefoniePage : ContentPage
 
         // Created on the application dispatcher, so Tick runs on the UI thread and may set the
         // labels directly. It runs while the page is shown.
-        myTimer = Application.Current.Dispatcher.CreateTimer();
-        myTimer.Interval = TimeSpan.FromSeconds(1);
-        myTimer.Tick += (s, e) => DoSomething();
-        myTimer.Start();
+        statusTimer = Application.Current.Dispatcher.CreateTimer();
+        statusTimer.Interval = TimeSpan.FromSeconds(1);
+        statusTimer.Tick += (s, e) => UpdateConnectionLabels();
+        statusTimer.Start();
 
         
         try { Permissions.RequestAsync<Permissions.Phone>(); } catch (Exception) { }
@@ -28,16 +28,16 @@ public partial class TelefoniePage : ContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        myTimer.Start();
+        statusTimer.Start();
     }
 
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
-        myTimer.Stop();
+        statusTimer.Stop();
     }
 
-    private void DoSomething()
+    private void UpdateConnectionLabels()
     {
         // Reset both labels to the disconnected texts on every tick, so a dealer that disconnects
         // or becomes null falls back to them instead of keeping the previous values.

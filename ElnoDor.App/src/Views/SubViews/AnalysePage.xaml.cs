@@ -45,8 +45,8 @@ public partial class AnalysePage : ContentPage
         // The order matters: the filter must be combined with the car before the search can use
         // it. Both calls block on the network inside the constructor. Any failure is logged and
         // returns null, which leaves the list empty.
-        var combinedString = CombineFilterWithCar();
-        var vergleichbareFahrzeuge = GetAllCarsFromFilter(combinedString);
+        var combinedFilter = CombineFilterWithCar();
+        var vergleichbareFahrzeuge = GetAllCarsFromFilter(combinedFilter);
 
         if (vergleichbareFahrzeuge != null)
         {

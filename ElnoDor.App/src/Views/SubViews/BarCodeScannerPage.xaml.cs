@@ -31,7 +31,7 @@ public partial class BarCodeScannerPage : ContentPage
     {
         // Detection events can arrive after a code has been accepted and the pop is queued; this
         // flag drops them so the handler never fires or pops twice.
-        if (_disposed) return;
+        if (_codeAccepted) return;
 
         foreach (var result in e.Results)
         {
@@ -62,7 +62,7 @@ public partial class BarCodeScannerPage : ContentPage
                         Navigation.PopAsync();
                         OnLoginDetected?.Invoke(data[1], data[2]);
                     });
-                    _disposed = true;
+                    _codeAccepted = true;
                     return;
                 }
             }
@@ -84,7 +84,7 @@ public partial class BarCodeScannerPage : ContentPage
                         {
                             Navigation.PopAsync();
                         });
-                        _disposed = true;
+                        _codeAccepted = true;
                         break;
                     }
                 }
@@ -99,7 +99,7 @@ public partial class BarCodeScannerPage : ContentPage
     public delegate void LoginDetectedDelegate(string Username, string Password);
 
     public event LoginDetectedDelegate OnLoginDetected;
-    private bool _disposed = false;
+    private bool _codeAccepted = false;
 
     public enum EnumFor
     {
