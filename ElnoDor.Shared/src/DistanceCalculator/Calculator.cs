@@ -105,15 +105,15 @@ namespace SolroNex.DistanceCalculator
                     {
                         return -1;
                     }
-                    // Breite is passed as l and Lenge as b. The formula below is symmetric only in
-                    // the latitude pair, so keep Breite in l1/l2.
-                    double l1 = deg2rad(sourceKoordinaten.Breite);
-                    double b1 = deg2rad(sourceKoordinaten.Lenge);
-                    double l2 = deg2rad(destKoordinaten.Breite);
-                    double b2 = deg2rad(destKoordinaten.Lenge);
+                    // The formula below is symmetric only in the latitude pair, so keep Breite in
+                    // lat1/lat2.
+                    double lat1 = deg2rad(sourceKoordinaten.Breite);
+                    double lon1 = deg2rad(sourceKoordinaten.Lenge);
+                    double lat2 = deg2rad(destKoordinaten.Breite);
+                    double lon2 = deg2rad(destKoordinaten.Lenge);
                     // Spherical law of cosines: the central angle in radians times the radius. For
                     // example, an angle of 0.01 rad gives 0.01 × 6378.137 ≈ 64 km.
-                    return Convert.ToInt32(acos(Math.Sin(l1) * Math.Sin(l2) + Math.Cos(l1) * Math.Cos(l2) * Math.Cos(b1 - b2)) * welt);
+                    return Convert.ToInt32(acos(Math.Sin(lat1) * Math.Sin(lat2) + Math.Cos(lat1) * Math.Cos(lat2) * Math.Cos(lon1 - lon2)) * welt);
                 }
             }
             catch (Exception)
@@ -134,7 +134,7 @@ namespace SolroNex.DistanceCalculator
 
         private double deg2rad(double deg)
         {
-            return Convert.ToDouble(deg * pi / 180.0);
+            return deg * pi / 180.0;
         }
 
         /// <summary>
@@ -142,15 +142,15 @@ namespace SolroNex.DistanceCalculator
         /// rounding gives for points that are (nearly) the same, are handled on their own, so
         /// there is no division by zero and no root of a negative number.
         /// </summary>
-        private double acos(double rad)
+        private double acos(double x)
         {
-            if (Math.Abs(rad) < 1)
+            if (Math.Abs(x) < 1)
             {
-                return (pi / 2.0) - Math.Atan(rad / (Math.Sqrt(1.0 - rad * rad)));
+                return (pi / 2.0) - Math.Atan(x / (Math.Sqrt(1.0 - x * x)));
             }
             else
             {
-                if (rad <= -1)
+                if (x <= -1)
                     return pi;
                 else
                     return 0;

@@ -40,7 +40,7 @@ namespace SolroNex.DistanceCalculator
                 plzKoordinaten.Lenge = reader.ReadDouble();
                 // A postal code whose last two characters are not digits throws here and aborts
                 // loading of the whole table.
-                myItems[GetPrefix(ref plzKoordinaten.PLZ)].Add(plzKoordinaten);
+                myItems[GetBucketIndex(ref plzKoordinaten.PLZ)].Add(plzKoordinaten);
             }
             m.Dispose();
 
@@ -54,8 +54,8 @@ namespace SolroNex.DistanceCalculator
         {
             if (zip.Length > 3)
             {
-                var prefix = GetPrefix(ref zip);
-                List<PlzKoordinaten> list = myItems[prefix];
+                var bucket = GetBucketIndex(ref zip);
+                List<PlzKoordinaten> list = myItems[bucket];
                 foreach (PlzKoordinaten k in list)
                 {
                     if (k.PLZ.Equals(zip))
@@ -72,7 +72,7 @@ namespace SolroNex.DistanceCalculator
         /// For example, "80331" gives 31. This throws FormatException for non-digits and
         /// ArgumentOutOfRangeException for strings shorter than 2 characters.
         /// </summary>
-        private int GetPrefix(ref string zip)
+        private int GetBucketIndex(ref string zip)
         {
             return Convert.ToInt32(zip.Substring(zip.Length - 2, 2));
         }

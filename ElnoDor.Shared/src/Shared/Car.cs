@@ -363,7 +363,7 @@ namespace SolroNex.Shared
             get
             {
                 // Value 0 is treated as "not specified" and shown as "-".
-                if ((int)schadstoffklasse == 0)
+                if (schadstoffklasse == EnumSchadstoffklasse.Any)
                 {
                     return "-";
                 }
@@ -385,7 +385,7 @@ namespace SolroNex.Shared
         {
             get
             {
-                if ((int)umweltplakette == 0)
+                if (umweltplakette == EnumUmweltplakette.Any)
                 {
                     return "-";
                 }
@@ -689,8 +689,7 @@ namespace SolroNex.Shared
             if (arr.Length > 79)
             {
                 // z.B.Erweiterte Beschreibung
-                string text = Encoding.UTF8.GetString(Convert.FromBase64String(arr[79])).Replace("\n\r", "\n");
-                x.beschreibung = text;
+                x.beschreibung = Encoding.UTF8.GetString(Convert.FromBase64String(arr[79])).Replace("\n\r", "\n");
             }
             if (arr.Length > 80)
             {

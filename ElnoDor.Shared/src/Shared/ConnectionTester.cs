@@ -21,14 +21,14 @@ namespace SolroNex.Shared
 
         public int _Pause = 0;
 
-        public ConnectionTester(string host, System.Net.Sockets.AddressFamily p, int pause)
+        public ConnectionTester(string host, System.Net.Sockets.AddressFamily addressFamily, int pause)
         {
             Passed = false;
 
             Finisht = false;
 
             usedHost = host;
-            ipVersion = p;
+            ipVersion = addressFamily;
 
             _Pause = pause;
 

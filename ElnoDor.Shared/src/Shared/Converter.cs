@@ -91,10 +91,7 @@ namespace SolroNex.Shared
             {
                 if (!stemp.Trim().Equals(""))
                 {
-                    byte value = byte.Parse(stemp);
-
-                    EnumFuelType t = (EnumFuelType)value;
-                    result.Add(t);
+                    result.Add((EnumFuelType)byte.Parse(stemp));
                 }
             }
             return result;
@@ -108,10 +105,7 @@ namespace SolroNex.Shared
             {
                 if (!stemp.Trim().Equals(""))
                 {
-                    byte value = byte.Parse(stemp);
-
-                    EnumSellerType t = (EnumSellerType)value;
-                    result.Add(t);
+                    result.Add((EnumSellerType)byte.Parse(stemp));
 
                 }
             }

@@ -1,7 +1,7 @@
 namespace SolroNex.Shared
 {
     /// <summary>
-    /// Zero is Any; the translator checks for it by casting to byte.
+    /// Zero is Any.
     /// </summary>
     public enum EnumMwst : byte
     {

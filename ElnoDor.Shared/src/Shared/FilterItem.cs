@@ -663,13 +663,13 @@ public class FilterItem : INotifyPropertyChanged
 
         //erstzulassungVon = monat / jahr - erstzulassungBis = monat / jahr
 
-        var erstzulVon = elements[2].Split('-');
+        var erstzulVonBis = elements[2].Split('-');
         // Field 2 has the form month/year-month/year. For example, "3/2015-0/0" is from 3/2015
         // with no upper bound set. A negative number would add another '-' and break the split.
-        n.erstzulassungVonMonat = Int32.Parse(erstzulVon[0].Split('/')[0]);
-        n.erstzulassungVonJahr = Int32.Parse(erstzulVon[0].Split('/')[1]);
-        n.erstzulassungBisMonat = Int32.Parse(erstzulVon[1].Split('/')[0]);
-        n.erstzulassungBisJahr = Int32.Parse(erstzulVon[1].Split('/')[1]);
+        n.erstzulassungVonMonat = Int32.Parse(erstzulVonBis[0].Split('/')[0]);
+        n.erstzulassungVonJahr = Int32.Parse(erstzulVonBis[0].Split('/')[1]);
+        n.erstzulassungBisMonat = Int32.Parse(erstzulVonBis[1].Split('/')[0]);
+        n.erstzulassungBisJahr = Int32.Parse(erstzulVonBis[1].Split('/')[1]);
 
         foreach (string str in elements[3].Split(';'))
         {
@@ -698,10 +698,10 @@ public class FilterItem : INotifyPropertyChanged
 
         // Field 11 is written as land followed by "-", so the country is the part before the first
         // '-'.
-        var lendeVonBis = elements[11].Split('-');
-        if (lendeVonBis.Length != 0)
+        var landParts = elements[11].Split('-');
+        if (landParts.Length != 0)
         {
-            n.land = lendeVonBis[0];
+            n.land = landParts[0];
         }
 
         var leistungVonBis = elements[12].Split('-');

@@ -12,7 +12,7 @@ namespace SolroNex.Shared
         class ImageLoadItem
         {
             public Car car;
-            public ImageLoadedDelegate d;
+            public ImageLoadedDelegate callback;
             public bool loadAll;
             public object tag;
             public DateTime startAt;
@@ -43,12 +43,12 @@ namespace SolroNex.Shared
             timerClean.Elapsed += new System.Timers.ElapsedEventHandler(timerClean_Elapsed);
         }
 
-        public void LoadImage(Car c, bool loadAll, ImageLoadedDelegate ret, object tag)
+        public void LoadImage(Car c, bool loadAll, ImageLoadedDelegate callback, object tag)
         {
             // add to list to load
             ImageLoadItem it = new ImageLoadItem();
             it.car = c;
-            it.d = ret;
+            it.callback = callback;
             it.loadAll = loadAll;
             it.tag = tag;
 
@@ -153,7 +153,7 @@ namespace SolroNex.Shared
                             } 
                         }
 
-                        item.d(item.car, fullPath, item.tag);
+                        item.callback(item.car, fullPath, item.tag);
                         
                         // ok, done!
                         if (!item.loadAll)

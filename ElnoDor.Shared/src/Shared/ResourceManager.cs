@@ -265,15 +265,13 @@ namespace SolroNex.Shared
                 Stream stream = typeof(ResourceManager).Assembly.GetManifestResourceStream("ElnoDor.Shared.Resources.laender.txt");
                 StreamReader sr = new StreamReader(stream, Encoding.UTF8);
 
-                Entry currentEntry = new Entry();
                 while (!sr.EndOfStream)
                 {
                     string line = sr.ReadLine();
                     if (!line.Trim().Equals(""))
                     {
                         string[] vals = line.Split('-');                       
-                        Translators.LandTranslator lt = new Translators.LandTranslator(vals[1].Trim(), vals[0].Trim());
-                        länder.Add( lt ); 
+                        länder.Add(new Translators.LandTranslator(vals[1].Trim(), vals[0].Trim()));
                     }
                 }
 
@@ -341,7 +339,6 @@ namespace SolroNex.Shared
 
             StreamReader sr = new StreamReader(stream, Encoding.UTF7);
 
-            Entry currentEntry = new Entry();
             while (!sr.EndOfStream)
             {
                 string line = sr.ReadLine();

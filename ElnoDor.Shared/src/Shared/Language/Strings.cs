@@ -111,11 +111,11 @@ namespace SolroNex.Shared.Language
                 {
                     // Splits on tab. Lines with fewer than two fields are skipped, and columns
                     // past the second are ignored.
-                    var lines = stringReader.ReadLine().Split('\u0009');
-                    if (lines.Length > 1)
+                    var fields = stringReader.ReadLine().Split('\u0009');
+                    if (fields.Length > 1)
                     {
-                        string key = lines[0];
-                        string value = lines[1];
+                        string key = fields[0];
+                        string value = fields[1];
                         RawItem item = new RawItem();
                         item.name = key;
                         item.value = value;
@@ -146,11 +146,11 @@ namespace SolroNex.Shared.Language
 
                 while (!stringReader.EndOfStream)
                 {
-                    var lines = stringReader.ReadLine().Split('\u0009');
-                    if (lines.Length > 1)
+                    var fields = stringReader.ReadLine().Split('\u0009');
+                    if (fields.Length > 1)
                     {
-                        string key = lines[0];
-                        string value = lines[1];
+                        string key = fields[0];
+                        string value = fields[1];
                         RawItem item = new RawItem();
                         item.name = key;
                         item.value = value;
@@ -447,7 +447,7 @@ namespace SolroNex.Shared.Language
         /// </summary>
         public static string TranslateWordFromDE(string deWord)
         {
-            string val = "";
+            string key = "";
             // A null word throws here; the exception is not caught.
             deWord = deWord.Trim();
 
@@ -456,16 +456,16 @@ namespace SolroNex.Shared.Language
                 if (rawItem.value.Equals(deWord, StringComparison.OrdinalIgnoreCase))
                 {
                     // The first matching German entry wins when several entries share a text.
-                    val = rawItem.name;
+                    key = rawItem.name;
                     break;
                 }
             }
 
-            // When no German entry matched, val stays empty. The result is then the first active
+            // When no German entry matched, key stays empty. The result is then the first active
             // entry with an empty key, or else the trimmed word.
             foreach (var rawItem in RawItems)
             {
-                if (rawItem.name.Equals(val, StringComparison.OrdinalIgnoreCase))
+                if (rawItem.name.Equals(key, StringComparison.OrdinalIgnoreCase))
                 {
                     return rawItem.value;
                 }
@@ -484,8 +484,7 @@ namespace SolroNex.Shared.Language
             var ret = new List<string>();
             foreach (var item in listDE)
             {
-                var translated = TranslateWordFromDE(item);
-                ret.Add(translated);
+                ret.Add(TranslateWordFromDE(item));
             }
 
             return ret;

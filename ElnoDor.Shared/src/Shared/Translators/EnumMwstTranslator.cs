@@ -18,7 +18,7 @@ namespace SolroNex.Shared.Translators
         public override string ToString()
         {
             // Zero is the "Any" member; it maps to the shared StringAny text.
-            if ((byte)Value == 0)
+            if (Value == EnumMwst.Any)
             {
                 return Strings.StringAny;
             }

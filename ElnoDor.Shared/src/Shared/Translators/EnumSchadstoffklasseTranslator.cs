@@ -19,7 +19,7 @@ namespace SolroNex.Shared.Translators
         {
             // Zero is "Any"; every other value shows the enum member name untranslated, such as
             // "Euro4".
-            if ((short)Value == 0)
+            if (Value == EnumSchadstoffklasse.Any)
             {
                 return Strings.StringAny;
             }

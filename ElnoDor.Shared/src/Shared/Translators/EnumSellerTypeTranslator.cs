@@ -18,7 +18,7 @@ namespace SolroNex.Shared.Translators
         {
             // Zero is "Any". Each named seller kind maps to its own string field, which Load may
             // have replaced with the active culture's text.
-            if ((byte)Value == 0)
+            if (Value == EnumSellerType.Any)
             {
                 return Strings.StringAny;
             }

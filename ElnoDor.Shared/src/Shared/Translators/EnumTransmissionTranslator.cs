@@ -18,7 +18,7 @@ namespace SolroNex.Shared.Translators
         {
             // Zero is "Any". The three named kinds read their string fields at call time, so they
             // show the text Load set.
-            if ((byte)Value == 0)
+            if (Value == EnumTransmission.Any)
             {
                 return Strings.StringAny;
             }

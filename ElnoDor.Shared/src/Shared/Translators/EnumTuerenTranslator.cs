@@ -18,7 +18,7 @@ namespace SolroNex.Shared.Translators
         {
             // Only "Any" is localized; the door ranges are fixed labels such as "2/3", the same in
             // every language.
-            if ((int)Value == 0)
+            if (Value == EnumTueren.Any)
             {
                 return Strings.StringAny;
             }

@@ -18,7 +18,7 @@ namespace SolroNex.Shared.Translators
         {
             // Zero is "Any". Each named member maps to its own string field. The enum's declared
             // order differs from the order of these checks, so match by member name, not position.
-            if ((byte)Value == 0)
+            if (Value == EnumTypeOfVehicle.Any)
             {
                 return Strings.StringAny;
             }

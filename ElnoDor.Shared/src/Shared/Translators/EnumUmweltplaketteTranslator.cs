@@ -16,7 +16,7 @@ namespace SolroNex.Shared.Translators
 
         public override string ToString()
         {
-            if ((short)Value == 0)
+            if (Value == EnumUmweltplakette.Any)
             {
                 return Strings.StringAny;
             }

@@ -18,7 +18,7 @@ namespace SolroNex.Shared.Translators
         {
             // Zero is "Any". Every other named member maps to its own string field, which Load may
             // replace.
-            if ((byte)Value == 0)
+            if (Value == EnumVehicleMainType.Any)
             {
                 return Strings.StringAny;
             }
