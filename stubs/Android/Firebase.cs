@@ -29,13 +29,13 @@ namespace Firebase.Messaging
         /// context, so it comes after the work under way there (on Android, OnCreate).</summary>
         public Task<object> GetToken()
         {
-            var token = new TaskCompletionSource<object>();
+            var arrival = new TaskCompletionSource<object>();
             (SynchronizationContext.Current ?? new SynchronizationContext()).Post(_ =>
             {
                 Android.DeviceLog.Add("token", Token);
-                token.SetResult(Token);
+                arrival.SetResult(Token);
             }, null);
-            return token.Task;
+            return arrival.Task;
         }
     }
 

@@ -23,7 +23,7 @@ public class Device : IPreferences, ISecureStorage, IFileSystem, IDeviceInfo, IA
     {
         this.folder = folder;
         this.report = report;
-        Directory.CreateDirectory(Path.Combine(folder, "cache"));
+        Directory.CreateDirectory(CacheDirectory);
         prefsFile = Path.Combine(folder, "preferences.json");
         prefs = Read(prefsFile);
         secureFile = Path.Combine(folder, "securestorage.json");
@@ -119,7 +119,6 @@ public class Device : IPreferences, ISecureStorage, IFileSystem, IDeviceInfo, IA
     {
         lock (secure) { secure.Clear(); Save(secureFile, secure); }
     }
-
 
     // FileSystem
     public string CacheDirectory => Path.Combine(folder, "cache");

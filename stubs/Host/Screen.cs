@@ -142,30 +142,30 @@ public class Screen
     {
         var words = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return null;
-        string a1 = words.Length > 1 ? words[1] : null, rest = words.Length > 2 ? words[2] : null;
-        string a12 = words.Length > 2 ? a1 + " " + rest : a1;
+        string first = words.Length > 1 ? words[1] : null, rest = words.Length > 2 ? words[2] : null;
+        string arguments = words.Length > 2 ? first + " " + rest : first;
         try
         {
             return words[0].ToLowerInvariant() switch
             {
-                "type" => Ui(() => Find(a1) switch
+                "type" => Ui(() => Find(first) switch
                 {
                     InputView input => Do(() => input.Text = rest ?? ""),
-                    _ => "no entry " + a1,
+                    _ => "no entry " + first,
                 }),
-                "tap" => Ui(() => Tap(a12)),
-                "toggle" => Ui(() => Find(a1) switch
+                "tap" => Ui(() => Tap(arguments)),
+                "toggle" => Ui(() => Find(first) switch
                 {
                     Switch s => Do(() => s.IsToggled = rest == null ? !s.IsToggled : rest == "on"),
                     CheckBox c => Do(() => c.IsChecked = rest == null ? !c.IsChecked : rest == "on"),
-                    _ => "no switch " + a1,
+                    _ => "no switch " + first,
                 }),
-                "pick" => Ui(() => Pick(a1, rest)),
-                "select" => Ui(() => Select(a1, rest)),
-                "wait" => WaitFor(a12) ? null : "not seen: " + a12,
-                "answer" => host.Answer(a12) ? null : "no such dialog button: " + a12,
+                "pick" => Ui(() => Pick(first, rest)),
+                "select" => Ui(() => Select(first, rest)),
+                "wait" => WaitFor(arguments) ? null : "not seen: " + arguments,
+                "answer" => host.Answer(arguments) ? null : "no such dialog button: " + arguments,
                 "back" => Ui(() => Do(() => ((IWindow)host.Window).BackButtonClicked())),
-                "go" => Ui(() => Do(() => Shell.Current.GoToAsync(a1.StartsWith("/") ? a1 : "//" + a1))),
+                "go" => Ui(() => Do(() => Shell.Current.GoToAsync(first.StartsWith("/") ? first : "//" + first))),
                 "flyout" => Ui(() => string.Join("\n", Shell.Current.Items.Where(i => i.IsVisible && i.FlyoutItemIsVisible)
                     .Select(i => i.Items.SelectMany(s => s.Items).FirstOrDefault(c => c.IsVisible))
                     .Where(c => c != null).Select(c => c.Title + " -> go " + c.Route))),
@@ -258,11 +258,11 @@ public class Screen
         return null;
     }
 
-    string Select(string a, string b)
+    string Select(string listOrRow, string row)
     {
         var page = host.CurrentPage;
-        var list = b == null ? All(page).FirstOrDefault(e => e is ItemsView or ListView) : Find(a);
-        var n = int.Parse(b ?? a);
+        var list = row == null ? All(page).FirstOrDefault(e => e is ItemsView or ListView) : Find(listOrRow);
+        var n = int.Parse(row ?? listOrRow);
         var items = Items(list);
         if (n < 1 || n > items.Count) return "no row " + n;
         var item = items[n - 1];

@@ -268,10 +268,10 @@ namespace ElnoDor.Server
                     a.ParkingCarsChangedIndex++;
                     break;
                 case "CombineFilterWithCar":
-                    FilterItem saved = FilterItem.fromString(Base64(p["FilterItemString"]));
-                    return Matcher.Combine(saved, Car.fromString(Base64(p["CarString"]))).ToSaveString();
+                    FilterItem saved = FilterItem.fromString(FromBase64(p["FilterItemString"]));
+                    return Matcher.Combine(saved, Car.fromString(FromBase64(p["CarString"]))).ToSaveString();
                 case "GetAllCarsFromFilter":
-                    return ComparableCars(FilterItem.fromString(Base64(p["carfilter"])), Car.fromString(Base64(p["carToCompareString"])));
+                    return ComparableCars(FilterItem.fromString(FromBase64(p["carfilter"])), Car.fromString(FromBase64(p["carToCompareString"])));
                 default:
                     throw new Exception("Unbekannte Operation " + op);
             }
@@ -499,7 +499,7 @@ namespace ElnoDor.Server
             return long.Parse(line.Substring(2, line.Length - 4).Split("|:|")[73]);
         }
 
-        private static string Base64(string text)
+        private static string FromBase64(string text)
         {
             return Encoding.UTF8.GetString(Convert.FromBase64String(text));
         }

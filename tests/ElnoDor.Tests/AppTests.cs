@@ -7,18 +7,18 @@ using ElnoDor.Server;
 
 namespace ElnoDor.Tests;
 
-/// <summary>One test a job of the app (start, login, filters, results, parking lot, licence, ...),
+/// <summary>The app's tests (start, login, filters, results, parking lot, licence, ...), each
 /// typed into the host's console as a user would.</summary>
 [Collection("App")]
-public class JobTests
+public class AppTests
 {
     private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 
     [Fact]
-    public void Job01_Start_StoredLoginGoesStraightIn_ElseTheLoginPage()
+    public void Start_StoredLoginGoesStraightIn_ElseTheLoginPage()
     {
         string folder = Phones.Folder();
-        Phones.LoggedIn("login@job.de", folder: folder).Quit();
+        Phones.LoggedIn("login@test.de", folder: folder).Quit();
         // The password is kept in secure storage, not in the plain preferences.
         Assert.DoesNotContain(TestServer.Password, File.ReadAllText(Path.Combine(folder, "preferences.json")));
 
@@ -28,12 +28,12 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_Login_EmptyFieldAndWrongPasswordShowTheirAlerts_ThenTheAccountPagesOpen()
+    public void Login_EmptyFieldAndWrongPasswordShowTheirAlerts_ThenTheAccountPagesOpen()
     {
         using Phone phone = Phones.Start();
         Phones.Do(phone, "wait Benutzername", "tap ButtonLogin");
         Phones.See(phone, "dialog: Login | Bitte Zugangsdaten eingeben!");
-        Phones.Do(phone, "answer OK", "type UsernameEntry login@job.de", "type PasswordEntry falsch", "tap ButtonLogin");
+        Phones.Do(phone, "answer OK", "type UsernameEntry login@test.de", "type PasswordEntry falsch", "tap ButtonLogin");
         Phones.See(phone, "dialog: Login | Zugangsdaten unbekannt");
         Phones.Do(phone, "answer OK", "type PasswordEntry " + TestServer.Password, "tap ButtonLogin");
         Phones.See(phone, "Suchfilter (0)");
@@ -42,17 +42,17 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_SmartLogin_ScannedLoginCodeLogsIn()
+    public void SmartLogin_ScannedLoginCodeLogsIn()
     {
         using Phone phone = Phones.Start();
-        Phones.Do(phone, "wait Benutzername", "tap Smart-Login", "scan " + Base64("LoginData\tlogin@job.de\t" + TestServer.Password));
+        Phones.Do(phone, "wait Benutzername", "tap Smart-Login", "scan " + Base64("LoginData\tlogin@test.de\t" + TestServer.Password));
         Phones.See(phone, "Suchfilter (");
     }
 
     [Fact]
-    public void Job07_NewListingAppearsOnTheResults_TitleCountRises_PhoneVibratesAndSounds()
+    public void NewListingAppearsOnTheResults_TitleCountRises_PhoneVibratesAndSounds()
     {
-        using Phone phone = Phones.LoggedIn("results@job.de");
+        using Phone phone = Phones.LoggedIn("results@test.de");
         Phones.Do(phone, "tap fc_add", "type EntryFiltername Golf", "type EntryPriceTo 20000", "tap Speichern", "wait Suchfilter (1)", "go ErgebnissePage");
         Phones.See(phone, "Ergebnisse (0)");
 
@@ -64,9 +64,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_Results_ParkMovesTheListingToTheParkingLot_WhereItsSellerIsCalled()
+    public void Results_ParkMovesTheListingToTheParkingLot_WhereItsSellerIsCalled()
     {
-        using Phone phone = Phones.LoggedIn("parking@job.de");
+        using Phone phone = Phones.LoggedIn("parking@test.de");
         Phones.Do(phone, "tap fc_add", "type EntryFiltername Polo", "tap Speichern", "wait Suchfilter (1)", "go ErgebnissePage");
         File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("VW", "Polo", 6000) });
         Phones.See(phone, "#1: VW Polo");
@@ -81,9 +81,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_Results_SortThenDeleteAll()
+    public void Results_SortThenDeleteAll()
     {
-        using Phone phone = Phones.LoggedIn("sort@job.de", opens: "#1: Kia Rio");
+        using Phone phone = Phones.LoggedIn("sort@test.de", opens: "#1: Kia Rio");
         Phones.Do(phone, "tap fc_sort", "answer Preis aufsteigend");
         Phones.See(phone, "#1: Fiat Panda");
         Phones.Do(phone, "tap fc_delete");
@@ -94,9 +94,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_OpenListing_ExpiredAccountIsSentToTheLicencePage()
+    public void OpenListing_ExpiredAccountIsSentToTheLicencePage()
     {
-        using Phone phone = Phones.LoggedIn("expired@job.de", opens: "#1: Ford Focus");
+        using Phone phone = Phones.LoggedIn("expired@test.de", opens: "#1: Ford Focus");
         Phones.See(phone, "dialog: Die Suche wurde angehalten! | Bitte verlängern Sie Ihre Lizenz.");
         Phones.Do(phone, "answer OK", "tap 1 ButtonSource");
         Phones.See(phone, "(LizenzPage)");
@@ -104,10 +104,10 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_Settings_SwitchesPersistOverARestart()
+    public void Settings_SwitchesPersistOverARestart()
     {
         string folder = Phones.Folder();
-        using (Phone phone = Phones.LoggedIn("settings@job.de", folder: folder))
+        using (Phone phone = Phones.LoggedIn("settings@test.de", folder: folder))
         {
             Phones.Do(phone, "go SettingsPage", "toggle SwitchVibration off", "toggle SwitchNettoPreisAnzeigen on", "toggle SwitchNeueFahrzeugeOben on");
         }
@@ -120,13 +120,13 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_ScannedCallServerInfo_ConnectsToTheDealerPc_WhichDials_AndIsRestoredAtStart()
+    public void ScannedCallServerInfo_ConnectsToTheDealerPc_WhichDials_AndIsRestoredAtStart()
     {
         using TcpListener pc = new TcpListener(IPAddress.Loopback, 0);
         pc.Start();
         int port = ((IPEndPoint)pc.LocalEndpoint).Port;
         string folder = Phones.Folder();
-        using (Phone phone = Phones.LoggedIn("dealer@job.de", folder: folder))
+        using (Phone phone = Phones.LoggedIn("dealer@test.de", folder: folder))
         {
             Phones.Do(phone, "go TelefoniePage", "tap Verbinden", "scan " + Base64("CallServerInfo\t127.0.0.1:" + port));
             using TcpClient app = pc.AcceptTcpClient();
@@ -154,12 +154,12 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_Register_ChecksItsFields_ThenTheNewAccountLogsIn()
+    public void Register_ChecksItsFields_ThenTheNewAccountLogsIn()
     {
         using Phone phone = Phones.Start();
         Phones.Do(phone, "wait Benutzername", "tap Registrieren", "wait Passwort wiederholen",
             "type VornameEntry Erika", "type NameEntry Muster", "type StrasseEntry Hauptstr. 1", "type EntryPlz 10115",
-            "type EntryOrt Berlin", "pick PikerLand Deutschland", "type EmailEntry neu@job.info", "type PhoneEntry 0301234",
+            "type EntryOrt Berlin", "pick PikerLand Deutschland", "type EmailEntry neu@test.info", "type PhoneEntry 0301234",
             "type PasswordEntry kurz", "type PasswordEntryRepeat kurz", "type NameEntry", "tap Registrieren");
         Phones.See(phone, "Bitte Vorname / Name eingeben!");
         Phones.Do(phone, "answer OK", "type NameEntry Muster", "tap Registrieren");
@@ -171,9 +171,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_Filters_AddCopySwitchOffAndDelete()
+    public void Filters_AddCopySwitchOffAndDelete()
     {
-        using Phone phone = Phones.LoggedIn("filter@job.de");
+        using Phone phone = Phones.LoggedIn("filter@test.de");
         Phones.Do(phone, "tap fc_add", "type EntryFiltername Kombi", "tap Speichern");
         Phones.See(phone, "Suchfilter (1)");
         Phones.Do(phone, "tap 1 ButtonCopy", "type EntryFiltername Kombi 2", "tap Speichern");
@@ -188,9 +188,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_SleepAndResume_ListingsFoundMeanwhileShowAfterwards()
+    public void SleepAndResume_ListingsFoundMeanwhileShowAfterwards()
     {
-        using Phone phone = Phones.LoggedIn("sleep@job.de");
+        using Phone phone = Phones.LoggedIn("sleep@test.de");
         Phones.Do(phone, "tap fc_add", "type EntryFiltername Astra", "tap Speichern", "wait Suchfilter (1)", "go ErgebnissePage", "pause");
         Assert.Contains("channel: default FCM Notifications", phone.Host.Requests);
         File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("Opel", "Astra", 8000) });
@@ -201,32 +201,32 @@ public class JobTests
     }
 
     [Fact]
-    public void Job18_PushTokenReachesTheServer_AndAMessageIsNotified()
+    public void PushTokenReachesTheServer_AndAMessageIsNotified()
     {
-        using Phone phone = Phones.LoggedIn("push@job.de");
+        using Phone phone = Phones.LoggedIn("push@test.de");
         Phones.Do(phone, "push token tok-4711", "push Neue Fahrzeuge gefunden");
         Phones.See(phone, "notify: 100 FenvoNix Autosuchprogramm | Neue Fahrzeuge gefunden");
         Assert.True(TestServer.WaitFor(() => File.ReadAllText(Phones.Server.DataFile).Contains("tok-4711")));
     }
 
     [Fact]
-    public void Job12_LicencePage_ShowsTheState_AndBuyingOpensThePaymentPage()
+    public void LicencePage_ShowsTheState_AndBuyingOpensThePaymentPage()
     {
-        using Phone phone = Phones.LoggedIn("expired@job.de", opens: "#1: Ford Focus");
+        using Phone phone = Phones.LoggedIn("expired@test.de", opens: "#1: Ford Focus");
         Phones.Do(phone, "go LizenzPage");
-        Phones.See(phone, "[LabelLoggedAs] label: expired@job.de");
+        Phones.See(phone, "[LabelLoggedAs] label: expired@test.de");
         Phones.See(phone, "[LabelBezahltBis] label: Abgelaufen!");
         Phones.Do(phone, "tap ButtonKaufen");
-        Phones.See(phone, "browser: https://server.example/bezahlen?mid=" + Base64("expired@job.de\t" + TestServer.Password));
+        Phones.See(phone, "browser: https://server.example/bezahlen?mid=" + Base64("expired@test.de\t" + TestServer.Password));
     }
 
     [Fact]
-    public void Job20_TextsInTheDevicesLanguage()
+    public void TextsInTheDevicesLanguage()
     {
         using Phone phone = Phones.Start(language: "en");
         Phones.Do(phone, "wait Username", "tap ButtonLogin");
         Phones.See(phone, "dialog: Login | Please enter your login details!");
-        Phones.Do(phone, "answer OK", "type UsernameEntry login@job.de", "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait (SuchfilterPage)", "tap fc_add");
+        Phones.Do(phone, "answer OK", "type UsernameEntry login@test.de", "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait (SuchfilterPage)", "tap fc_add");
         Phones.See(phone, "toolbar: Save");
         Phones.See(phone, "label: Maker");
         Phones.Do(phone, "pick PikerFahrzeug Motorcycles");
@@ -234,9 +234,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_EditFilter_MultiSelectListsFillTheFilter()
+    public void EditFilter_MultiSelectListsFillTheFilter()
     {
-        using Phone phone = Phones.LoggedIn("multiselect@job.de");
+        using Phone phone = Phones.LoggedIn("multiselect@test.de");
         Phones.Do(phone, "tap fc_add", "type EntryFiltername BMW Kombi", "tap CategoryLabel", "wait Limousine",
             "tap 4 Limousine", "tap 3 Kombi", "tap ButtonOk", "pick PikerHersteller BMW", "tap ModellLabel", "wait X3", "tap 2 3er", "tap 4 X3", "tap ButtonOk");
         Phones.See(phone, "[CategoryLabel] label: Kombi, Limousine");
@@ -252,9 +252,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_10_VehicleDetails_AndItsComparableCars()
+    public void VehicleDetails_AndItsComparableCars()
     {
-        using Phone phone = Phones.LoggedIn("analyse@job.de", opens: "#1: Mercedes C 200");
+        using Phone phone = Phones.LoggedIn("analyse@test.de", opens: "#1: Mercedes C 200");
         Phones.Do(phone, "select 1");
         Phones.See(phone, "[LabelModell] label: Mercedes C 200");
         Phones.See(phone, "[LabelPreis] label: 21.000 €");
@@ -272,9 +272,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_ParkingLot_ListsSortsAndDeletes()
+    public void ParkingLot_ListsSortsAndDeletes()
     {
-        using Phone phone = Phones.LoggedIn("details@job.de", opens: "#1: Mercedes C 200");
+        using Phone phone = Phones.LoggedIn("details@test.de", opens: "#1: Mercedes C 200");
         Phones.Do(phone, "go ParkplatzPage");
         Phones.See(phone, "Parkplatz (2)");
         Phones.Do(phone, "tap fc_sort");
@@ -290,9 +290,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_DistanceToTheSeller_FromTheSettingsPostalCode()
+    public void DistanceToTheSeller_FromTheSettingsPostalCode()
     {
-        using Phone phone = Phones.LoggedIn("distance@job.de");
+        using Phone phone = Phones.LoggedIn("distance@test.de");
         Phones.Do(phone, "tap fc_add", "type EntryFiltername Alle", "tap Speichern", "wait Suchfilter (1)",
             "go SettingsPage", "type EntryPlz 20095", "go ErgebnissePage");
         File.AppendAllLines(Phones.Server.FeedFile, new[] { TestServer.CarLine("Seat", "Leon", 11000, plz: "20095") });
@@ -303,9 +303,9 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_DebugPage_ShowsTheLog_AndClearsIt()
+    public void DebugPage_ShowsTheLog_AndClearsIt()
     {
-        using Phone phone = Phones.LoggedIn("details@job.de", opens: "#1: Mercedes C 200");
+        using Phone phone = Phones.LoggedIn("details@test.de", opens: "#1: Mercedes C 200");
         Phones.Do(phone, "go DebugPage");
         Phones.See(phone, "MainActivity.OnResume()");
         Phones.Do(phone, "tap fc_delete");
@@ -313,10 +313,10 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_DebugPageLogout_EndsTheApp_AndTheNextStartShowsTheLoginPage()
+    public void DebugPageLogout_EndsTheApp_AndTheNextStartShowsTheLoginPage()
     {
         string folder = Phones.Folder();
-        using Process app = Phones.Run(Phones.Server.Port, folder, new StringBuilder(), "wait Benutzername", "type UsernameEntry details@job.de",
+        using Process app = Phones.Run(Phones.Server.Port, folder, new StringBuilder(), "wait Benutzername", "type UsernameEntry details@test.de",
             "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait Mercedes C 200", "go DebugPage", "tap Abmelden");
         Assert.Equal(0, Phones.Ended(app));
         Assert.DoesNotContain("username", File.ReadAllText(Path.Combine(folder, "preferences.json")));
@@ -325,14 +325,14 @@ public class JobTests
     }
 
     [Fact]
-    public void Job19_AccountRemovedOnTheServer_TheAppSaysSoAndEnds()
+    public void AccountRemovedOnTheServer_TheAppSaysSoAndEnds()
     {
         string folder = Phones.Folder();
-        File.WriteAllText(Path.Combine(folder, "server.json"), "{\"Accounts\":[{\"Username\":\"removed@job.de\",\"Password\":\"" + TestServer.Password + "\",\"PayTo\":\"2100-01-01T00:00:00\"}]}");
+        File.WriteAllText(Path.Combine(folder, "server.json"), "{\"Accounts\":[{\"Username\":\"removed@test.de\",\"Password\":\"" + TestServer.Password + "\",\"PayTo\":\"2100-01-01T00:00:00\"}]}");
         SearchServer server = new SearchServer(TestServer.FreePort(), folder);
         server.Start();
         StringBuilder screen = new StringBuilder();
-        using Process app = Phones.Run(server.Port, Phones.Folder(), screen, "wait Benutzername", "type UsernameEntry removed@job.de",
+        using Process app = Phones.Run(server.Port, Phones.Folder(), screen, "wait Benutzername", "type UsernameEntry removed@test.de",
             "type PasswordEntry " + TestServer.Password, "tap ButtonLogin", "wait Suchfilter (", "go ErgebnissePage", "wait Sie wurden abgemeldet!", "answer OK");
         Assert.True(TestServer.WaitFor(() => { lock (screen) return screen.ToString().Contains("(ErgebnissePage)"); }, 60_000), screen.ToString());
         // The server starts again on its port without the account.
@@ -344,13 +344,13 @@ public class JobTests
     }
 
     [Fact]
-    public void Job19_AnotherDeviceLogsIn_TheLicencePageSaysSo()
+    public void AnotherDeviceLogsIn_TheLicencePageSaysSo()
     {
-        using Phone phone = Phones.LoggedIn("other@job.de");
+        using Phone phone = Phones.LoggedIn("other@test.de");
         Phones.Do(phone, "go LizenzPage");
         Phones.See(phone, "[LabelSuche] label: läuft.");
         SolroNex.Shared.Client second = new SolroNex.Shared.Client { AutoSetHost = false, CurrentHost = "127.0.0.1:" + Phones.Server.Port };
-        second.Login("other@job.de", TestServer.Password);
+        second.Login("other@test.de", TestServer.Password);
         Phones.See(phone, "[LabelSuche] label: Andere Version Online");
     }
 }

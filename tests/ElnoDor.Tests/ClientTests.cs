@@ -9,7 +9,7 @@ namespace ElnoDor.Tests;
 
 /// <summary>
 /// One replacement server for the Client tests, seeded with an account for each; its account
-/// helper, feed lines in the Car line layout and free port serve the job tests' servers too.
+/// helper, feed lines in the Car line layout and free port serve the app tests' servers too.
 /// </summary>
 public static class TestServer
 {

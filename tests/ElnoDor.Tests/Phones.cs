@@ -10,7 +10,7 @@ namespace ElnoDor.Tests;
 public class AppCollection { }
 
 /// <summary>
-/// The job tests' own replacement server, its data file seeded with one paid account a job and an
+/// The app tests' own replacement server, its data file seeded with one paid account a test and an
 /// expired one; each test starts the app through the host, as a user of the console would.
 /// </summary>
 public static class Phones
@@ -19,20 +19,20 @@ public static class Phones
     {
         string folder = Folder();
         var paid = new[] { "login", "results", "parking", "settings", "dealer", "filter", "sleep", "push", "distance", "other", "multiselect" }
-            .Select(u => TestServer.Account(u + "@job.de", DateTime.Now.AddYears(1)));
-        var details = TestServer.Account("details@job.de", DateTime.Now.AddYears(1));
+            .Select(u => TestServer.Account(u + "@test.de", DateTime.Now.AddYears(1)));
+        var details = TestServer.Account("details@test.de", DateTime.Now.AddYears(1));
         details["BetaTester"] = true;
         details["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem { Status = SolroNex.Shared.StatusItem.Inaktiv }) };
         details["FoundCars"] = new[] { TestServer.CarLine("Mercedes", "C 200", 21000, plz: "10115").Replace("]]", "|:||:|1]]"), TestServer.CarLine("Opel", "Corsa", 4000) };
         details["ParkedCars"] = new[] { TestServer.CarLine("BMW", "320", 12000), TestServer.CarLine("Audi", "A3", 9000) };
-        var analyse = TestServer.Account("analyse@job.de", DateTime.Now.AddYears(1));
+        var analyse = TestServer.Account("analyse@test.de", DateTime.Now.AddYears(1));
         analyse["BetaTester"] = true;
         analyse["Filters"] = details["Filters"];
         analyse["FoundCars"] = details["FoundCars"];
-        var sort = TestServer.Account("sort@job.de", DateTime.Now.AddYears(1));
+        var sort = TestServer.Account("sort@test.de", DateTime.Now.AddYears(1));
         sort["Filters"] = details["Filters"];
         sort["FoundCars"] = new[] { TestServer.CarLine("Kia", "Rio", 9000), TestServer.CarLine("Fiat", "Panda", 3000) };
-        var expired = TestServer.Account("expired@job.de", DateTime.Now.AddDays(-5));
+        var expired = TestServer.Account("expired@test.de", DateTime.Now.AddDays(-5));
         expired["FoundCars"] = new[] { TestServer.CarLine("Ford", "Focus", 7000) };
         expired["Filters"] = new[] { TestServer.Filter(1, new SolroNex.Shared.FilterItem()) };
         File.WriteAllText(Path.Combine(folder, "server.json"), JsonSerializer.Serialize(new { Accounts = paid.Append(expired).Append(details).Append(analyse).Append(sort) }));
@@ -50,7 +50,7 @@ public static class Phones
         return folder;
     }
 
-    /// <summary>Starts the app against the job server, its data in the folder (a new one if null).</summary>
+    /// <summary>Starts the app against the app tests' server, its data in the folder (a new one if null).</summary>
     public static Phone Start(string folder = null, string language = "de") =>
         Phone.Start("127.0.0.1:" + Server.Port, folder ?? Folder(), language);
 
