@@ -62,7 +62,7 @@ public class MainActivity : MauiAppCompatActivity
         }
         catch (Exception ex)
         {
-            App.AddLog("MainActivity.CancelAllNotifications()", ex.ToString());
+            App.AddLog("MainActivity.CancelNotificationChannel()", ex.ToString());
         }
     }
 
