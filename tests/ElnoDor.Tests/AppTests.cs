@@ -12,8 +12,6 @@ namespace ElnoDor.Tests;
 [Collection("App")]
 public class AppTests
 {
-    private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-
     [Fact]
     public void Start_StoredLoginGoesStraightIn_ElseTheLoginPage()
     {
@@ -45,7 +43,7 @@ public class AppTests
     public void SmartLogin_ScannedLoginCodeLogsIn()
     {
         using Phone phone = Phones.Start();
-        Phones.Do(phone, "wait Benutzername", "tap Smart-Login", "scan " + Base64("LoginData\tlogin@test.de\t" + TestServer.Password));
+        Phones.Do(phone, "wait Benutzername", "tap Smart-Login", "scan " + TestServer.Base64("LoginData\tlogin@test.de\t" + TestServer.Password));
         Phones.See(phone, "Suchfilter (");
     }
 
@@ -128,7 +126,7 @@ public class AppTests
         string folder = Phones.Folder();
         using (Phone phone = Phones.LoggedIn("dealer@test.de", folder: folder))
         {
-            Phones.Do(phone, "go TelefoniePage", "tap Verbinden", "scan " + Base64("CallServerInfo\t127.0.0.1:" + port));
+            Phones.Do(phone, "go TelefoniePage", "tap Verbinden", "scan " + TestServer.Base64("CallServerInfo\t127.0.0.1:" + port));
             using TcpClient app = pc.AcceptTcpClient();
             StreamWriter w = new StreamWriter(app.GetStream(), Encoding.ASCII) { AutoFlush = true };
             StreamReader r = new StreamReader(app.GetStream(), Encoding.ASCII);
@@ -148,7 +146,7 @@ public class AppTests
         pc2.Start();
         Phones.Do(again, "wait (SuchfilterPage)", "go TelefoniePage", "tap Verbinden");
         pc.AcceptTcpClient().Dispose();
-        Phones.Do(again, "scan " + Base64("CallServerInfo\t127.0.0.1:" + ((IPEndPoint)pc2.LocalEndpoint).Port));
+        Phones.Do(again, "scan " + TestServer.Base64("CallServerInfo\t127.0.0.1:" + ((IPEndPoint)pc2.LocalEndpoint).Port));
         pc2.AcceptTcpClient().Dispose();
         Assert.False(pc.Server.Poll(3_000_000, SelectMode.SelectRead), "the replaced dealer PC is dialled again");
     }
@@ -217,7 +215,7 @@ public class AppTests
         Phones.See(phone, "[LabelLoggedAs] label: expired@test.de");
         Phones.See(phone, "[LabelBezahltBis] label: Abgelaufen!");
         Phones.Do(phone, "tap ButtonKaufen");
-        Phones.See(phone, "browser: https://server.example/bezahlen?mid=" + Base64("expired@test.de\t" + TestServer.Password));
+        Phones.See(phone, "browser: https://server.example/bezahlen?mid=" + TestServer.Base64("expired@test.de\t" + TestServer.Password));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
 using ElnoDor.Server;
 using SolroNex.Shared;
@@ -9,7 +10,7 @@ namespace ElnoDor.Tests;
 
 /// <summary>
 /// One replacement server for the Client tests, seeded with an account for each; its account
-/// helper, feed lines in the Car line layout and free port serve the app tests' servers too.
+/// helper, feed lines in the Car line layout, free port and Base64 serve the other tests too.
 /// </summary>
 public static class TestServer
 {
@@ -74,6 +75,8 @@ public static class TestServer
         f[73] = (id != 0 ? id : Interlocked.Increment(ref nextCarID)).ToString();
         return "[[" + string.Join("|:|", f) + "]]";
     }
+
+    public static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 
     public static void AppendToFeed(params string[] lines)
     {

@@ -1,5 +1,4 @@
 using SolroNex.Shared;
-using System.Text;
 
 namespace ElnoDor.Tests;
 
@@ -26,7 +25,7 @@ public class LibraryCarTests
         [46] = "4,5", [47] = "5,6", [48] = "3,9", [49] = "118,5", [51] = "Stoff", [52] = "2",
         [53] = "1", [54] = "5", [55] = "6", [56] = "4", [61] = "2", [62] = "6", [70] = "2", [71] = "3",
         [73] = "4711", [74] = "3",
-        [79] = Convert.ToBase64String(Encoding.UTF8.GetBytes("Lang\n\rBeschreibung")), [80] = "17", [81] = "golf-vii",
+        [79] = TestServer.Base64("Lang\n\rBeschreibung"), [80] = "17", [81] = "golf-vii",
     };
 
     [Fact]

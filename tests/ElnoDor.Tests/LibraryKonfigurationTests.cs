@@ -1,19 +1,16 @@
 using SolroNex.Shared.Konfiguration;
 using System.Globalization;
-using System.Text;
 
 namespace ElnoDor.Tests;
 
 /// <summary>KonfigurationManager: which licence entries count, and the extra sites they add.</summary>
 public class LibraryKonfigurationTests
 {
-    static string Base64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
-
     /// <summary>One entry: field 2 the end date (en-US), field 5 the commands, field 8 blocked.</summary>
     static string Entry(DateTime until, bool blocked, params string[] sites)
     {
         var commands = string.Join("\r\n", sites.Select(s => "server\taddSite\t" + s)) + "\r\nserver\tother\tx";
-        return string.Join("\t", "1", "user", until.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "", "", Base64(commands), "", "", blocked.ToString());
+        return string.Join("\t", "1", "user", until.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), "", "", TestServer.Base64(commands), "", "", blocked.ToString());
     }
 
     [Fact]
@@ -26,7 +23,7 @@ public class LibraryKonfigurationTests
             Entry(today.AddDays(30), true, "blocked.example"),
             Entry(today, false, "today.example"));
 
-        var m = new KonfigurationManager(Base64(text));
+        var m = new KonfigurationManager(TestServer.Base64(text));
 
         Assert.Equal(2, m.Konfigurations.Count);
         Assert.Equal(new[] { "willhaben.at", "today.example" }, m.GetSupportedExtraSites());
